@@ -1,0 +1,15 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+
+public class LoadManager : MonoBehaviour
+{
+    void Awake()
+    {
+    }
+
+    void Start()
+    {
+    }
+}

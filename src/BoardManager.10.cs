@@ -7,7 +7,6 @@ using System;
 using UnityEngine.SceneManagement;
 using TMPro;
 using UnityEngine.EventSystems;
-using Cinemachine;
 using AYellowpaper.SerializedCollections;
 using Random = UnityEngine.Random;
 

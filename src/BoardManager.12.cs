@@ -31,7 +31,7 @@ public partial class BoardManager : MonoBehaviour
     /// is added to rolledDiceBySkill. Every iteration needs at least one empty slot; with none, the
     /// random index into an empty list throws.
     /// </summary>
-    public void RollDice(int rollAmount, bool increaseTurnCounter, bool rollOnlyColoredDice)
+    public void RollDice(int rollAmount, bool increaseTurnCounter = false, bool rollOnlyColoredDice = false)
     {
         // The turn counter is advanced before any die is placed, so every card effect checked
         // below sees the new count.

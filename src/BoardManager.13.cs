@@ -183,11 +183,6 @@ public partial class BoardManager : MonoBehaviour
     public List<Transform> itemSlots = new List<Transform>();
     
     /// <summary>
-    /// Animation transition time in seconds.
-    /// </summary>
-    public float time = 0.5f;
-
-    /// <summary>
     /// Collection of exact dice sprites.
     /// </summary>
 

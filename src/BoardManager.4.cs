@@ -2,11 +2,8 @@ using System;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using UnityEngine.InputSystem;
-using UnityEngine.InputSystem.Controls;
-using UnityEngine.InputSystem.LowLevel;
 using TMPro;
 using AYellowpaper.SerializedCollections;
-using UnityEngine.Serialization;
 
 public partial class BoardManager : MonoBehaviour
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using AYellowpaper.SerializedCollections;
-using Cinemachine;
 using TMPro;
 using TwoPm.TooltipDemo;
-using Unity.Collections;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -138,6 +138,7 @@ public partial class BoardManager : MonoBehaviour
     public bool isRustyLocketItemUsed, isShinyRustyLocketItemUsed, isAceydeuceyRelicItemUsed, isCrawlersWatchItemUsed, isTradersManualItemUsed, isGasLanternItemUsed, isTornContractItemUsed;
     [HideInInspector]
     public bool isDragonsHornItemUsed;
+    public bool isLuckyHatItemUsed;
     [HideInInspector]
     public bool didUseDragonsHornThisStage;
     [HideInInspector]

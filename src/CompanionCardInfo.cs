@@ -123,7 +123,7 @@ public class CompanionCardInfo : MonoBehaviour, IPointerEnterHandler, IPointerEx
         }
 
         // Synchronizes companion's HP and dice slot states upon game restart
-        if (Save.instance.Game.GetCompanionHP(slotId: 0) != 0 && transform.parent == boardManager.companionCardSlot)
+        if (Save.instance.Game.GetCompanionHP(defaultValue: 0) != 0 && transform.parent == boardManager.companionCardSlot)
         {
             runInfoParser.SyncSavedCompanionDiceSlots();
         }
@@ -191,7 +191,7 @@ public class CompanionCardInfo : MonoBehaviour, IPointerEnterHandler, IPointerEx
         hpSlot.GetComponent<Image>().sprite = boardManager.healthSprites[hp];
 
         // Synchronizes companion's HP and dice slot states upon game restart
-        if (Save.instance.Game.GetCompanionHP(slotId: 0) != 0 && transform.parent == boardManager.companionCardSlot)
+        if (Save.instance.Game.GetCompanionHP(defaultValue: 0) != 0 && transform.parent == boardManager.companionCardSlot)
         {
             // Runs after hp is set from the companion, so the saved HP overrides the base value.
             runInfoParser.SyncSavedCompanionHP();

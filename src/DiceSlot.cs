@@ -423,7 +423,7 @@ public class DiceSlot : MonoBehaviour, IPointerClickHandler
         }
     }
 
-    public void ExecuteConditionMetProcedure(float delay)
+    public void ExecuteConditionMetProcedure(float delay = 0f)
     {
         StartCoroutine(ExecuteConditionMetCoroutine(delay));
     }

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using TMPro;
 using UnityEngine.UI;
-using UnityEngine.Pool;
 
 public class GameProgressCalculator : MonoBehaviour
 {

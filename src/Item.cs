@@ -13,6 +13,11 @@ public class Item
     public Sprite InventoryImage;
     public Sprite CardImage;
     public int Tier;
+    /// <summary>
+    /// The item's own tier and number, read after the pool is already taken by Tier.
+    /// </summary>
+    public int tier;
+    public int itemNumber;
     public string Description;
     /// <summary>
     /// Price is kept as text, so any sum needs parsing first.

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class LanleLorLogoViewController : MonoBehaviour
 {
-    public LanleLor.TooltipDemo.ReactToPointer ReactToPointer;
+    public TwoPm.TooltipDemo.ReactToPointer ReactToPointer;
 
     private void Start()
     {

@@ -11,5 +11,6 @@ public class LoadManager : MonoBehaviour
 
     void Start()
     {
+        SceneManager.LoadScene(1);
     }
 }

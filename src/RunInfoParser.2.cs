@@ -59,11 +59,11 @@ public partial class RunInfoParser : MonoBehaviour
                             int tier = UnityEngine.Random.Range(int.Parse(currentStageCards[i].Substring(1, 1)), int.Parse(currentStageCards[i].Substring(3)) + 1);
                             // The shield filter runs before the index is taken, so the random
                             // index and the list it indexes both come from the filtered list.
-                            selectedMonsters.Add(monsters.GetMonsterCardsByTier(tier).Where(x => !x.includesShield).ToList()[UnityEngine.Random.Range(0, monsters.GetMonsterCardsByTier(tier).Where(x => !x.includesShield).ToList().Count)]);
+                            selectedMonsters.Add(monsters.GetMonsterCardsByTier(tier).Where(x => !x.IncludesShield).ToList()[UnityEngine.Random.Range(0, monsters.GetMonsterCardsByTier(tier).Where(x => !x.IncludesShield).ToList().Count)]);
                         }
                         else
                         {
-                            selectedMonsters.Add(monsters.GetMonsterCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => !x.includesShield).ToList()[UnityEngine.Random.Range(0, monsters.GetMonsterCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => !x.includesShield).ToList().Count)]);
+                            selectedMonsters.Add(monsters.GetMonsterCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => !x.IncludesShield).ToList()[UnityEngine.Random.Range(0, monsters.GetMonsterCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => !x.IncludesShield).ToList().Count)]);
                         }
                     }
                 }
@@ -117,7 +117,7 @@ public partial class RunInfoParser : MonoBehaviour
                             // Hero 1001 gets the demo boss pool even in the full game.
                             if (DemoManager.instance.IsDemo() || GetComponent<BoardManager>().heroCardSlot.GetChild(0).GetComponent<HeroCardInfo>().cardId == 1001)
                             {
-                                selectedBosses.Add(bosses.GetBossCardsByTier(tier).Where(x => x.isDemoVer).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(tier).Where(x => x.isDemoVer).ToList().Count)]);
+                                selectedBosses.Add(bosses.GetBossCardsByTier(tier).Where(x => x.IncludedInDemo).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(tier).Where(x => x.IncludedInDemo).ToList().Count)]);
                             }
                             else
                             {
@@ -128,7 +128,7 @@ public partial class RunInfoParser : MonoBehaviour
                         {
                             if (DemoManager.instance.IsDemo() || GetComponent<BoardManager>().heroCardSlot.GetChild(0).GetComponent<HeroCardInfo>().cardId == 1001)
                             {
-                                selectedBosses.Add(bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => x.isDemoVer).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => x.isDemoVer).ToList().Count)]);
+                                selectedBosses.Add(bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => x.IncludedInDemo).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => x.IncludedInDemo).ToList().Count)]);
                             }
                             else
                             {
@@ -145,22 +145,22 @@ public partial class RunInfoParser : MonoBehaviour
                             {
                                 // Both filters must leave at least one boss for every tier a token
                                 // can produce, or indexing the empty list throws.
-                                selectedBosses.Add(bosses.GetBossCardsByTier(tier).Where(x => x.isDemoVer && !x.includesShield).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(tier).Where(x => x.isDemoVer && !x.includesShield).ToList().Count)]);
+                                selectedBosses.Add(bosses.GetBossCardsByTier(tier).Where(x => x.IncludedInDemo && !x.IncludesShield).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(tier).Where(x => x.IncludedInDemo && !x.IncludesShield).ToList().Count)]);
                             }
                             else
                             {
-                                selectedBosses.Add(bosses.GetBossCardsByTier(tier).Where(x => !x.includesShield).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(tier).Where(x => !x.includesShield).ToList().Count)]);
+                                selectedBosses.Add(bosses.GetBossCardsByTier(tier).Where(x => !x.IncludesShield).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(tier).Where(x => !x.IncludesShield).ToList().Count)]);
                             }
                         }
                         else
                         {
                             if (DemoManager.instance.IsDemo() || GetComponent<BoardManager>().heroCardSlot.GetChild(0).GetComponent<HeroCardInfo>().cardId == 1001)
                             {
-                                selectedBosses.Add(bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => x.isDemoVer && !x.includesShield).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => x.isDemoVer && !x.includesShield).ToList().Count)]);
+                                selectedBosses.Add(bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => x.IncludedInDemo && !x.IncludesShield).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => x.IncludedInDemo && !x.IncludesShield).ToList().Count)]);
                             }
                             else
                             {
-                                selectedBosses.Add(bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => !x.includesShield).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => !x.includesShield).ToList().Count)]);
+                                selectedBosses.Add(bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => !x.IncludesShield).ToList()[UnityEngine.Random.Range(0, bosses.GetBossCardsByTier(int.Parse(currentStageCards[i].Substring(1))).Where(x => !x.IncludesShield).ToList().Count)]);
                             }
                         }
                     }
@@ -193,7 +193,7 @@ public partial class RunInfoParser : MonoBehaviour
                             // hero 1001 rule used for bosses does not apply here.
                             if (DemoManager.instance.IsDemo())
                             {
-                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => x.isDemoVer).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => x.isDemoVer).ToList().Count)];
+                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => x.IncludedInDemo).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => x.IncludedInDemo).ToList().Count)];
                             }
                             else
                             {
@@ -212,7 +212,7 @@ public partial class RunInfoParser : MonoBehaviour
                             }
                             if (DemoManager.instance.IsDemo())
                             {
-                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => x.isDemoVer).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => x.isDemoVer).ToList().Count)];
+                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => x.IncludedInDemo).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => x.IncludedInDemo).ToList().Count)];
                             }
                             else
                             {
@@ -234,11 +234,11 @@ public partial class RunInfoParser : MonoBehaviour
                             }
                             if (DemoManager.instance.IsDemo())
                             {
-                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => x.isDemoVer && !x.includesShield).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => x.isDemoVer && !x.includesShield).ToList().Count)];
+                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => x.IncludedInDemo && !x.IncludesShield).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => x.IncludedInDemo && !x.IncludesShield).ToList().Count)];
                             }
                             else
                             {
-                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => !x.includesShield).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => !x.includesShield).ToList().Count)];
+                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => !x.IncludesShield).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => !x.IncludesShield).ToList().Count)];
                             }
                         }
                         else
@@ -253,11 +253,11 @@ public partial class RunInfoParser : MonoBehaviour
                             }
                             if (DemoManager.instance.IsDemo())
                             {
-                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => x.isDemoVer && !x.includesShield).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => x.isDemoVer && !x.includesShield).ToList().Count)];
+                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => x.IncludedInDemo && !x.IncludesShield).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => x.IncludedInDemo && !x.IncludesShield).ToList().Count)];
                             }
                             else
                             {
-                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => !x.includesShield).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => !x.includesShield).ToList().Count)];
+                                selectedCompanionCard = companions.GetCompanionCardsByTier(tier).Where(x => !x.IncludesShield).ToList()[UnityEngine.Random.Range(0, companions.GetCompanionCardsByTier(tier).Where(x => !x.IncludesShield).ToList().Count)];
                             }
                         }
                     }
@@ -495,9 +495,9 @@ public partial class RunInfoParser : MonoBehaviour
                                 if (gameObject.GetComponent<BoardManager>().diceHolder.GetComponent<DiceHolder>().holderSlots.All(x => x.transform.childCount == 1)) {
                                     // Demo pool for a hero without a shield combines the own-tier
                                     // filter and the shield filter in one Where.
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 2 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 2 && !x.Shield).ToList();
                                 } else {
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.Shield).ToList();
                                 }
                                 List<Item> combinedList = itemCardsByNumber;
                                 if (GetComponent<BoardManager>().companionCardSlot.childCount == 0)
@@ -519,9 +519,9 @@ public partial class RunInfoParser : MonoBehaviour
                                 List<Item> itemCardsByNumber;
                                 if (gameObject.GetComponent<BoardManager>().diceHolder.GetComponent<DiceHolder>().holderSlots.All(x => x.transform.childCount >= 1))
                                 {
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier >= 2 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier >= 2 && !x.Shield).ToList();
                                 } else {
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.Shield).ToList();
                                 }
                                 List<Item> combinedList = itemCardsByNumber;
                                 if (GetComponent<BoardManager>().companionCardSlot.childCount == 0)
@@ -543,9 +543,9 @@ public partial class RunInfoParser : MonoBehaviour
                                 List<Item> itemCardsByNumber;
                                 if (gameObject.GetComponent<BoardManager>().diceHolder.GetComponent<DiceHolder>().holderSlots.All(x => x.transform.childCount >= 1))
                                 {
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier >= 2 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier >= 2 && !x.Shield).ToList();
                                 } else {
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.Shield).ToList();
                                 }
                                 List<Item> combinedList = itemCardsByNumber;
                                 if (GetComponent<BoardManager>().companionCardSlot.childCount == 0)
@@ -585,9 +585,9 @@ public partial class RunInfoParser : MonoBehaviour
                             {
                                 List<Item> itemCardsByNumber;
                                 if (gameObject.GetComponent<BoardManager>().diceHolder.GetComponent<DiceHolder>().holderSlots.All(x => x.transform.childCount == 1)) {
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 2 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 2 && !x.Shield).ToList();
                                 } else {
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.Shield).ToList();
                                 }
                                 List<Item> combinedList = itemCardsByNumber;
                                 if (GetComponent<BoardManager>().companionCardSlot.childCount == 0)
@@ -609,9 +609,9 @@ public partial class RunInfoParser : MonoBehaviour
                                 List<Item> itemCardsByNumber;
                                 if (gameObject.GetComponent<BoardManager>().diceHolder.GetComponent<DiceHolder>().holderSlots.All(x => x.transform.childCount >= 1))
                                 {
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier >= 2 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier >= 2 && !x.Shield).ToList();
                                 } else {
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.Shield).ToList();
                                 }
                                 List<Item> combinedList = itemCardsByNumber;
                                 if (GetComponent<BoardManager>().companionCardSlot.childCount == 0)
@@ -633,9 +633,9 @@ public partial class RunInfoParser : MonoBehaviour
                                 List<Item> itemCardsByNumber;
                                 if (gameObject.GetComponent<BoardManager>().diceHolder.GetComponent<DiceHolder>().holderSlots.All(x => x.transform.childCount >= 1))
                                 {
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier >= 2 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier >= 2 && !x.Shield).ToList();
                                 } else {
-                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.includesShield).ToList();
+                                    itemCardsByNumber = items.GetItemsByTier(tier).Where(x => x.tier == 1 && !x.Shield).ToList();
                                 }
                                 List<Item> combinedList = itemCardsByNumber;
                                 if (GetComponent<BoardManager>().companionCardSlot.childCount == 0)

@@ -10,6 +10,7 @@ public class UpgradeCard
     public int CardId;
     public string Name;
     public int Tier;
+    public int tier;
     public string Special;
     public string DiceSlot1;
     public string DiceSlot2;

@@ -1,0 +1,56 @@
+// Stand-in for the game engine's UnityEngine.Events (UnityAction, UnityEvent); not the engine itself.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    /// <summary>
+    /// Runtime listeners (AddListener, not copied by Instantiate) and persistent ones: target, method
+    /// name and optional int argument, kept as serialized data so a copy's target is remapped.
+    /// </summary>
+    [Serializable]
+    public class UnityEvent
+    {
+        [Serializable]
+        class PersistentCall
+        {
+            public Object target;
+            public string methodName;
+            public int? argument;
+        }
+
+        [SerializeField] List<PersistentCall> persistentCalls = new List<PersistentCall>();
+        [NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            listeners.Add(call);
+        }
+
+        internal void AddPersistentListener(Object target, string methodName, int? argument = null)
+        {
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+        }
+
+        internal void Invoke()
+        {
+            foreach (PersistentCall call in persistentCalls.ToArray())
+            {
+                Type[] types = call.argument.HasValue ? new[] { typeof(int) } : Type.EmptyTypes;
+                MethodInfo method = null;
+                for (Type t = call.target.GetType(); method == null; t = t.BaseType)
+                {
+                    method = t.GetMethod(call.methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, types, null);
+                }
+                method.Invoke(call.target, BindingFlags.DoNotWrapExceptions, null, call.argument.HasValue ? new object[] { call.argument.Value } : null, null);
+            }
+            foreach (UnityAction listener in listeners.ToArray())
+            {
+                listener();
+            }
+        }
+    }
+}

@@ -1,0 +1,75 @@
+// Stand-in for the game engine's UI package (UnityEngine.UI); not the engine itself.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        public Color color = new Color(1f, 1f, 1f, 1f);
+        public Material material;
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+    }
+
+    public struct ColorBlock
+    {
+        public Color disabledColor;
+    }
+
+    public class Selectable : Behaviour
+    {
+        public bool interactable = true;
+        public ColorBlock colors;
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (interactable)
+            {
+                onClick.Invoke();
+            }
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        public float value;
+        public float maxValue = 1f;
+    }
+
+    public class Toggle : Selectable
+    {
+        public bool isOn;
+    }
+
+    public class ScrollRect : Behaviour
+    {
+        public RectTransform content;
+        public float verticalNormalizedPosition;
+    }
+
+    public class HorizontalLayoutGroup : Behaviour
+    {
+    }
+
+    public static class LayoutRebuilder
+    {
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
+        {
+        }
+    }
+}

@@ -122,9 +122,9 @@ namespace UnityEngine
                 }
             }
             SendToLive("Update");
+            Call(() => AfterUpdate?.Invoke());
             RunCoroutines(false);
             RunInvokes();
-            Call(() => AfterUpdate?.Invoke());
             SendToLive("LateUpdate");
             RunTriggers();
             RunCoroutines(true);
@@ -151,6 +151,10 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            foreach (Transform root in roots.ToArray())
+            {
+                DestroyNow(root.gameObject);
+            }
             roots.Clear();
             behaviours.Clear();
             coroutines.Clear();

@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The start: boots the scenes and runs the player's commands, one a line. Tests call it the same way.
+/// </summary>
+public static class Start
+{
+    /// <summary>
+    /// Fresh engine state, the version from this build, the assets made, both scenes registered and
+    /// scene 0 loaded; then the first second of frames: scene 0 passes to scene 1 in its first frame
+    /// and the hero list has faded in.
+    /// </summary>
+    public static void Boot()
+    {
+        EngineLoop.Reset();
+        LeanTween.Reset();
+        Application.version = typeof(Start).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion;
+        Directory.CreateDirectory(Application.persistentDataPath);
+        Scenes.Register();
+        EngineLoop.LoadScene(0);
+        EngineLoop.Run(1f);
+    }
+
+    /// <summary>Reads commands until "quit" or the end of input, then quits as the engine does.</summary>
+    public static void Run(TextReader input, TextWriter output)
+    {
+        string line;
+        while ((line = input.ReadLine()) != null)
+        {
+            if (!Execute(line, output))
+            {
+                return;
+            }
+        }
+        EngineLoop.Quit();
+    }
+
+    /// <summary>
+    /// Runs one command: click, drag, key, wait, show or quit. Click, drag and key are followed by
+    /// one frame. Returns false on quit (after OnApplicationQuit has run).
+    /// </summary>
+    public static bool Execute(string line, TextWriter output)
+    {
+        string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        string command = words.Length == 0 ? "" : words[0];
+        string rest = words.Length > 1 ? words[1].Trim() : "";
+        string[] parts = command == "click" || command == "show" ? new[] { rest } : rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        GameObject[] targets = parts.Select(Find).ToArray();
+        KeyCode[] keys = parts.Select(p => Enum.TryParse(p, true, out KeyCode key) ? key : KeyCode.None).ToArray();
+        switch (command)
+        {
+            case "":
+                return true;
+            case "quit":
+                EngineLoop.Quit();
+                return false;
+            case "wait" when float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
+                EngineLoop.Run(seconds);
+                return true;
+            case "show" when rest == "" || targets[0] != null:
+                foreach (GameObject go in rest == "" ? EngineLoop.Roots : targets)
+                {
+                    Show(go, 0, output);
+                }
+                return true;
+            case "click" when targets[0] != null:
+                EngineLoop.Click(targets[0]);
+                EngineLoop.Frame();
+                return true;
+            case "drag" when targets.Length == 2 && !targets.Contains(null):
+                EngineLoop.Drag(targets[0], targets[1]);
+                EngineLoop.Frame();
+                return true;
+            case "key" when keys.Length > 0 && !keys.Contains(KeyCode.None):
+                foreach (KeyCode key in keys)
+                {
+                    EngineLoop.PressKey(key);
+                }
+                EngineLoop.Frame();
+                return true;
+            default:
+                output.WriteLine("cannot do: " + line + " (unknown command, object or key)");
+                return true;
+        }
+    }
+
+    /// <summary>
+    /// The first active scene object, depth-first, whose name (or else whose text) is the path's
+    /// first part; each further '/' part is looked up the same way below the one before.
+    /// </summary>
+    public static GameObject Find(string path)
+    {
+        if (path == "")
+        {
+            return null;
+        }
+        IEnumerable<GameObject> scope = EngineLoop.Roots;
+        GameObject found = null;
+        foreach (string part in path.Split('/'))
+        {
+            List<GameObject> all = scope.SelectMany(Active).ToList();
+            found = all.FirstOrDefault(go => go.name == part) ?? all.FirstOrDefault(go => go.GetComponent<TMP_Text>()?.text == part);
+            if (found == null)
+            {
+                return null;
+            }
+            scope = found.transform.Cast<Transform>().Select(t => t.gameObject);
+        }
+        return found;
+    }
+
+    static IEnumerable<GameObject> Active(GameObject go)
+    {
+        return go.activeSelf ? new[] { go }.Concat(go.transform.Cast<Transform>().SelectMany(t => Active(t.gameObject))) : Enumerable.Empty<GameObject>();
+    }
+
+    /// <summary>The screen: one line an active object, with its text, sprite, button state and transparency.</summary>
+    static void Show(GameObject go, int depth, TextWriter output)
+    {
+        if (!go.activeSelf)
+        {
+            return;
+        }
+        string line = new string(' ', depth * 2) + go.name;
+        TMP_Text text = go.GetComponent<TMP_Text>();
+        Image image = go.GetComponent<Image>();
+        Button button = go.GetComponent<Button>();
+        if (!string.IsNullOrEmpty(text?.text))
+        {
+            line += " \"" + text.text + "\"";
+        }
+        if (image?.sprite != null)
+        {
+            line += " <" + image.sprite.name + ">";
+        }
+        if (button != null)
+        {
+            line += button.interactable ? " [button]" : " [button, off]";
+        }
+        if (go.GetComponent<CanvasGroup>()?.alpha == 0)
+        {
+            line += " (transparent)";
+        }
+        output.WriteLine(line);
+        foreach (Transform child in go.transform)
+        {
+            Show(child.gameObject, depth + 1, output);
+        }
+    }
+}

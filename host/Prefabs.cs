@@ -121,7 +121,9 @@ public static partial class Scenes
         A("randomlyAcquiredItemPrefab", InventoryItem("RandomlyAcquiredItem", typeof(AutoDestroyRandomlyAcquiredItem)));
         A("lastAcquiredItemPrefab", InventoryItem("LastAcquiredItem"));
         GameObject reroll = Prefab("RerollItems", typeof(CanvasGroup));
-        Text("Label", Make("RerollPrice", reroll.transform, typeof(PriceSlot), typeof(Image), typeof(BoxCollider2D), typeof(CanvasGroup)).At(0, -300, 90, 90).transform, "");
+        GameObject rerollPrice = Make("RerollPrice", reroll.transform, typeof(PriceSlot), typeof(Image), typeof(BoxCollider2D), typeof(CanvasGroup)).At(0, -300, 90, 90);
+        rerollPrice.Get<BoxCollider2D>().isTrigger = true;
+        Text("Label", rerollPrice.transform, "");
         A("rerollItemsPrefab", reroll);
         GameObject details = Prefab("CodexDetails", typeof(Image));
         Button close = Button("CloseButton", Make("Background", details.transform, typeof(Image)).transform, null, null, 500, 300, "X");
@@ -317,7 +319,7 @@ public static partial class Scenes
         GameObject front = Make("Front", card.transform, typeof(Image));
         info.ItemFront = front.Get<Image>();
         info.descriptionText = Text("Description", front.transform, "").Get<TMP_Text>();
-        Make("ImageInfo", front.transform, typeof(Image), typeof(ReactToPointer));
+        Make("ImageInfo", front.transform, typeof(Image), typeof(ReactToPointer), typeof(CanvasGroup));
         info.RarityImageObject = Make("Rarity", front.transform, typeof(Image), typeof(ReactToPointer));
         info.ShinyHolder = Make("Shiny", front.transform).Off();
         Make("ShinyImage", info.ShinyHolder.transform, typeof(Image), typeof(UIShiny));

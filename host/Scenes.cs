@@ -43,8 +43,9 @@ public static partial class Scenes
         audio.Add<SFX>().sources = audio.transform.Cast<Transform>().Select(t => t.GetComponent<AudioSource>()).ToArray();
         Music music = Make("Music", null, typeof(Music), typeof(AudioSource)).Get<Music>();
         music.source = music.Get<AudioSource>();
-        music.Track2 = new[] { Clip("Track2") };
-        music.Track3 = new[] { Clip("Track3") };
+        // One clip per music intensity (0 to 2), as ChangeMusicIntensity indexes them.
+        music.Track2 = new[] { Clip("Track2"), Clip("Track2Intensity1"), Clip("Track2Intensity2") };
+        music.Track3 = new[] { Clip("Track3"), Clip("Track3Intensity1"), Clip("Track3Intensity2") };
         music.boss = new[] { Clip("Boss") };
         music.mainmenu = new[] { Clip("MainMenu") };
         AudioTemplates(Make("UIAudioManager", null, typeof(UIAudioManager)).Get<UIAudioManager>());
@@ -205,7 +206,8 @@ public static partial class Scenes
         gameManager.stateText = Text("State", ui, "").At(0, 520).Get<TMP_Text>();
         board.goldAmountText = Text("GoldAmount", ui, "0").At(-850, 420).Get<TMP_Text>();
         board.silverAmountText = Text("SilverAmount", ui, "0").At(-700, 420).Get<TMP_Text>();
-        GameObject meter = Make("TurnMeter", ui, typeof(Slider), typeof(CanvasGroup)).At(0, 330, 400, 20);
+        // Hidden until the fifth roll of a stage shows it.
+        GameObject meter = Make("TurnMeter", ui, typeof(Slider), typeof(CanvasGroup)).At(0, 330, 400, 20).Off();
         foreach (string part in new[] { "Background", "Fill", "Handle" })
         {
             Make(part, meter.transform, typeof(Image));
@@ -214,7 +216,7 @@ public static partial class Scenes
         board.turnMeter = meter.Get<Slider>();
         board.turnMeter.maxValue = board.dungeonMasterSpawnRoll;
         board.inventoryButton = Make("InventoryButton", ui, typeof(Button), typeof(Image)).At(-850, -450, 80, 80).transform;
-        board.inventoryIndicator = Make("InventoryIndicator", board.inventoryButton, typeof(Image), typeof(InventoryIndicatorDisabler)).Off();
+        board.inventoryIndicator = Make("InventoryIndicator", board.inventoryButton, typeof(Image), typeof(CanvasGroup), typeof(InventoryIndicatorDisabler)).Off();
         board.dungeonLogButton = Make("DungeonLogButton", ui, typeof(Button), typeof(Image)).At(850, -450, 80, 80);
         board.defeatPanel = Endgame(ui, "Defeat", board);
         board.victoryPanel = Endgame(ui, "Victory", board);

@@ -17,7 +17,7 @@ namespace Coffee.UIEffects
     /// <summary>
     /// Dissolves over one second of scaled time once played; the frame it is played in counts as its first.
     /// </summary>
-    public class UIDissolve : Behaviour
+    public class UIDissolve : Component
     {
         [SerializeField] bool played;
         [SerializeField] float playedAt;

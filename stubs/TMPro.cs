@@ -3,12 +3,12 @@ using UnityEngine;
 
 namespace TMPro
 {
-    public class TMP_Text : Behaviour
+    public class TMP_Text : Component
     {
         public string text = "";
     }
 
-    public class TMP_Dropdown : Behaviour
+    public class TMP_Dropdown : Component
     {
         public int value;
     }

@@ -50,8 +50,6 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left,
-            Right,
-            Middle,
         }
 
         public InputButton button { get; set; }
@@ -60,6 +58,6 @@ namespace UnityEngine.EventSystems
 
         public bool dragging { get; set; }
 
-        public Vector2 position { get; set; }
+        internal Vector2 position { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine.Rendering
         public static RenderPipelineAsset defaultRenderPipeline { get; set; }
     }
 
-    public class Volume : Behaviour
+    public class Volume : Component
     {
         public float weight = 1f;
     }

@@ -5,14 +5,10 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Graphic : Behaviour
+    public class Image : Component
     {
         public Color color = new Color(1f, 1f, 1f, 1f);
         public Material material;
-    }
-
-    public class Image : Graphic
-    {
         public Sprite sprite;
     }
 
@@ -21,7 +17,7 @@ namespace UnityEngine.UI
         public Color disabledColor;
     }
 
-    public class Selectable : Behaviour
+    public class Selectable : Component
     {
         public bool interactable = true;
         public ColorBlock colors;
@@ -45,13 +41,13 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : Component
     {
         public float value;
         public float maxValue = 1f;
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Component
     {
         public bool isOn;
     }

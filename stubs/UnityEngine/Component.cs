@@ -82,12 +82,8 @@ namespace UnityEngine
     {
     }
 
-    public class YieldInstruction
-    {
-    }
-
     /// <summary>A running coroutine; `yield return` of one waits until it has finished.</summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -96,7 +92,7 @@ namespace UnityEngine
         internal int frame;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
 
@@ -106,7 +102,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the game engine's audio, animation, physics, canvas and asset types; not the engine itself.
 namespace UnityEngine
 {
-    public class AudioSource : Behaviour
+    public class AudioSource : Component
     {
         public float volume = 1f;
         public AudioClip clip;
@@ -25,7 +25,6 @@ namespace UnityEngine
 
     public enum ForceMode2D
     {
-        Force,
         Impulse,
     }
 
@@ -41,7 +40,7 @@ namespace UnityEngine
         }
     }
 
-    public class CanvasGroup : Behaviour
+    public class CanvasGroup : Component
     {
         public float alpha = 1f;
         public bool interactable = true;

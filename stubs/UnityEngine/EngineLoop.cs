@@ -198,7 +198,7 @@ namespace UnityEngine
             Vector2 to = onto.transform.position;
             data.delta = new Vector2(to.x - data.position.x, to.y - data.position.y);
             data.position = to;
-            Input.mousePosition = to;
+            Input.mousePosition = new Vector3(to.x, to.y, 0f);
             Execute<IDragHandler>(target, h => h.OnDrag(data));
             RunTriggers();
             Execute<IEndDragHandler>(target, h => h.OnEndDrag(data));

@@ -113,11 +113,6 @@ namespace UnityEngine
             return RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.destroyed;
@@ -225,7 +220,7 @@ namespace UnityEngine
 
         static object Copy(object value, Dictionary<object, object> map, bool root)
         {
-            if (value == null || value is string || value is Type || value is Delegate || value is YieldInstruction)
+            if (value == null || value is string || value is Type || value is Delegate)
             {
                 return value is Delegate ? null : value;
             }

@@ -38,9 +38,8 @@ namespace UnityEngine
     {
         None,
         Return, Escape, Space,
-        UpArrow, DownArrow, RightArrow, LeftArrow,
         LeftShift, RightShift, LeftAlt, RightAlt,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Alpha0,
+        F, H, N, P, S, T, Y,
     }
 }

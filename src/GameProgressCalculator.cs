@@ -23,6 +23,6 @@ public class GameProgressCalculator : MonoBehaviour
         GetComponent<Slider>().value = progress;
         // The "30" in the translated template is replaced by the real percentage, so each
         // translation has to keep that number in its text.
-        progressText.text = LocalizationManager.instance.Translate("30% Completed").Replace("30", (progress * 100f).ToString());
+        progressText.text = LocalizationManager.instance.Translate("30% Completed").Replace("30", (progress * 100f).ToString("0"));
     }
 }

@@ -507,6 +507,45 @@ public class StageLoopTests : Play
         Assert.Contains("GoldAmount \"1\"", Do("show GoldAmount"));
     }
 
+    [Fact]
+    public void SpecialDieDroppedOnASlotOfItsSuitFillsIt()
+    {
+        Boot();
+        Save.instance.PlayerPrefs.SetInt("TutorialToggle", 0);
+        // Alt+T picks the test run 4007, whose first stage deals the Suit Keeper (Red and Black slots).
+        Do("key LeftAlt T");
+        EnterWithJack();
+        MonsterCardInfo keeper = Monsters().Single();
+        Assert.Equal(2029, keeper.cardId);
+        Func<GameObject> suited = () => Board.diceSlots.SelectMany(s => s.Cast<Transform>()).Select(t => t.gameObject).FirstOrDefault(d => d.GetComponent<SpecialDice>() != null && !d.name.StartsWith("Joker"));
+        Do("click RollButton", "wait 2");
+        for (int turn = 1; turn < 6 && suited() == null; turn++)
+        {
+            Do("click EndTurnButton", "wait 4", "click RollButton", "wait 2");
+        }
+        GameObject die = suited();
+        Transform home = die.transform.parent;
+        bool red = die.name.StartsWith("Heart") || die.name.StartsWith("Diamond");
+        DiceSlot match = keeper.transform.GetChild(2).GetChild(red ? 0 : 1).GetComponent<DiceSlot>();
+        DiceSlot other = keeper.transform.GetChild(2).GetChild(red ? 1 : 0).GetComponent<DiceSlot>();
+
+        // On a slot of the other colour nothing happens: the die stays in its tray slot, unused and draggable.
+        Do("drag " + Path(die) + " " + Path(other.gameObject), "wait 1");
+        Assert.False(other.isConditionMet);
+        Assert.Same(home, die.transform.parent);
+        Assert.False(die.GetComponent<SpecialDice>().isDiceUsed);
+        Assert.True(die.GetComponent<Draggable>().enabled);
+
+        Do("drag " + Path(die) + " " + Path(match.gameObject), "wait 2");
+
+        Assert.True(match.isConditionMet);
+        Assert.Contains("<ConditionMet>", Do("show " + Path(match.gameObject)));
+        Assert.Contains("You have completed the " + match.name + " slot", Do("show DungeonLogContent"));
+        Assert.True(die == null);
+        Assert.False(other.isConditionMet);
+        Assert.False(keeper.isFolded);
+    }
+
     // ---- helpers ----
 
     /// <summary>

@@ -4,12 +4,8 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// Moves a die with the pointer while it is dragged; the drop is the die's own OnPointerUp.
 /// </summary>
-public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+public class Draggable : MonoBehaviour, IDragHandler
 {
-    public void OnBeginDrag(PointerEventData eventData)
-    {
-    }
-
     public void OnDrag(PointerEventData eventData)
     {
         // Moves by the pointer delta in screen space and converts back to world space, as coins do.
@@ -17,9 +13,5 @@ public class Draggable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         position.x += eventData.delta.x;
         position.y += eventData.delta.y;
         transform.position = Camera.main.ScreenToWorldPoint(position);
-    }
-
-    public void OnEndDrag(PointerEventData eventData)
-    {
     }
 }

@@ -11,10 +11,10 @@ public class ControlButton : MonoBehaviour
 
     public void OnEnable()
     {
-        // inputMode 0 is keyboard, 1 Xbox, 2 PlayStation and 3 Steam Deck. Any other value keeps
+        // InputMode 0 is keyboard, 1 Xbox, 2 PlayStation and 3 Steam Deck. Any other value keeps
         // the current sprite. It is read on each enable, so a change shows the next time the
         // button appears.
-        switch(Save.instance.PlayerPrefs.GetInt("inputMode", 0))
+        switch(Save.instance.PlayerPrefs.GetInt("InputMode", 0))
         {
             case 0:
                 ControlImage.sprite = KeyboardControlIcon;

@@ -107,7 +107,7 @@ public class Settings : MonoBehaviour
         // Only a stored 1 turns the toggle on. Any other number leaves it off.
         TutorialToggle.isOn = PreferredTutorialToggle == 1 ? true : false;
 
-        int PreferredInputDevice = Save.instance.PlayerPrefs.GetInt("InputDevice", 0);
+        int PreferredInputDevice = Save.instance.PlayerPrefs.GetInt("InputMode", 0);
         InputDevice.value = PreferredInputDevice;
 
         float PreferredCameraSensitivity = Save.instance.PlayerPrefs.GetFloat("CameraSensitivity", 0.5f);

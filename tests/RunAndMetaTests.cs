@@ -407,6 +407,7 @@ public class RunAndMetaTests : Play
         Save.instance.PlayerPrefs.SetFloat("MasterVolume", 0.3f);
         Save.instance.PlayerPrefs.SetInt("PostProcessing", 1);
         Save.instance.PlayerPrefs.SetInt("ShadowQuality", 0);
+        Save.instance.PlayerPrefs.SetInt("InputMode", 2);
         Boot();
 
         Do("key Escape", "click SettingsButton");
@@ -414,6 +415,8 @@ public class RunAndMetaTests : Play
         Assert.Null(Start.Find("MenuCanvas/PausePanel"));
         Assert.NotNull(Start.Find("SettingsPanel/Gameplay/TutorialToggle"));
         Assert.False(Start.Find("TutorialToggle").GetComponent<Toggle>().isOn);
+        // The input device is read back under the name it is saved as.
+        Assert.Equal(2, Start.Find("InputDevice").GetComponent<TMP_Dropdown>().value);
         Assert.Equal(0.7f, GameObject.Find("Global Volume").GetComponent<UnityEngine.Rendering.Volume>().weight);
         Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
 
@@ -422,6 +425,8 @@ public class RunAndMetaTests : Play
         Assert.Equal(0.3f, Start.Find("SettingsPanel/Audio/MasterVolume").GetComponent<Slider>().value);
         Assert.NotNull(Start.Find("AudioTab/Highlight"));
         Assert.Null(Start.Find("GameplayTab/Highlight"));
+        Do("click ControlsTab");
+        Assert.Equal("PlaystationControlIcon", Start.Find("ControlIcon").GetComponent<Image>().sprite.name);
     }
 
     [Fact]

@@ -37,7 +37,7 @@ namespace UnityEngine
             internal float repeat;
         }
 
-        /// <summary>Raised each frame after Update and coroutines, with Time.deltaTime set.</summary>
+        /// <summary>Raised each frame right after Update, before coroutines resume, with Time.deltaTime set.</summary>
         internal static event Action AfterUpdate;
 
         internal static IEnumerable<GameObject> Roots => roots.Select(t => t.gameObject).ToList();

@@ -53,7 +53,7 @@ public static partial class Scenes
         Make("SlashManager", null, typeof(SlashManager)).Get<SlashManager>().vfxList = slashVfx.ToList();
         Make("DemoManager", null, typeof(DemoManager));
         Make("SteamAchievementManager", null, typeof(SteamAchievementManager));
-        Make("PauseManager", null, typeof(PauseManager));
+        PauseManager pauseManager = Make("PauseManager", null, typeof(PauseManager)).Get<PauseManager>();
         Make("DiscordWebhook", null, typeof(DiscordWebhook));
         LocalizationManager localization = Make("LocalizationManager", null, typeof(LocalizationManager)).Get<LocalizationManager>();
         localization.sheetId = "tabs";
@@ -72,7 +72,7 @@ public static partial class Scenes
         GameCanvas gameCanvas = canvas.Add<GameCanvas>();
         RTSCameraTargetController cameraTarget = Make("CameraTarget", null, typeof(RTSCameraTargetController)).Get<RTSCameraTargetController>();
         Set(cameraTarget, "gameUI", ui);
-        Set(gameCanvas, "MenuCanvas", BuildMenu(canvas.transform, board, cameraTarget));
+        Set(gameCanvas, "MenuCanvas", BuildMenu(canvas.transform, board, cameraTarget, pauseManager));
         Set(gameCanvas, "Controller", controller);
         gameCanvas.movableBackgroundOverlay = background;
 
@@ -316,8 +316,8 @@ public static partial class Scenes
         board.Get<RunInfoParser>().heroSelectionPanel = panel;
     }
 
-    /// <summary>The menu opened with Esc; panel 6 is the codex.</summary>
-    static GameObject BuildMenu(Transform canvas, BoardManager board, RTSCameraTargetController cameraTarget)
+    /// <summary>The menu opened with Esc; panel 6 is the codex. The pause panel's close button hides it, the codex and settings go back to the pause panel.</summary>
+    static GameObject BuildMenu(Transform canvas, BoardManager board, RTSCameraTargetController cameraTarget, PauseManager pauseManager)
     {
         GameObject menuCanvas = Make("MenuCanvas", canvas, typeof(Menu)).Off();
         Menu menu = menuCanvas.Get<Menu>();
@@ -326,10 +326,15 @@ public static partial class Scenes
         Button("CodexButton", pause.transform, gameCanvas, "OpenCodex", 0, 100, "Codex");
         Button("TrinketsButton", pause.transform, gameCanvas, "OpenTrinkets", 0, 0, "Trinkets");
         Button("SettingsButton", pause.transform, menu, "OpenPanel", 0, -100, "Settings", 1);
+        Button("CloseButton", pause.transform, pauseManager, "ResumeGame", 0, -200, "Close");
         GameObject settings = BuildSettings(menuCanvas.transform);
         Set(settings.Get<Settings>(), "Controller", cameraTarget);
         GameObject[] panels = Enumerable.Range(2, 4).Select(i => Make("Panel" + i, menuCanvas.transform).Off()).ToArray();
         GameObject codex = Make("CodexPanel", menuCanvas.transform, typeof(CodexPanel)).Off();
+        foreach (GameObject panel in new[] { settings, codex })
+        {
+            Button("BackButton", panel.transform, menu, "OpenPanel", -800, 450, "Back", 0);
+        }
         menu.panels = new[] { pause, settings }.Concat(panels).Append(codex).ToArray();
         string[] tabs = { "Heroes", "Companions", "Items", "Trinkets", "Monsters", "Bosses" };
         for (int i = 0; i < tabs.Length; i++)

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Stops game time while the menu is open.
+/// Pauses the game's sound while the menu is open. The game clock keeps running: the codex opens
+/// after waits, and a language change reloads the board from inside the menu.
 /// </summary>
 public class PauseManager : MonoBehaviour
 {
@@ -10,10 +11,21 @@ public class PauseManager : MonoBehaviour
     private void Awake()
     {
         instance = this;
+        // The pause outlasts a reload of the board from the menu (a language change).
+        AudioListener.pause = false;
     }
 
     public void PauseGame()
     {
-        Time.timeScale = 0;
+        AudioListener.pause = true;
+    }
+
+    /// <summary>
+    /// The menu's close button: hides the menu and lets the sound play again.
+    /// </summary>
+    public void ResumeGame()
+    {
+        Menu.instance.gameObject.SetActive(false);
+        AudioListener.pause = false;
     }
 }

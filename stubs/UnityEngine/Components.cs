@@ -11,6 +11,12 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Only the global pause flag, recorded; nothing is heard here.</summary>
+    public static class AudioListener
+    {
+        public static bool pause { get; set; }
+    }
+
     public class AudioClip : Object
     {
     }

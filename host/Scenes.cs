@@ -326,7 +326,7 @@ public static partial class Scenes
         Button("CodexButton", pause.transform, gameCanvas, "OpenCodex", 0, 100, "Codex");
         Button("TrinketsButton", pause.transform, gameCanvas, "OpenTrinkets", 0, 0, "Trinkets");
         Button("SettingsButton", pause.transform, menu, "OpenPanel", 0, -100, "Settings", 1);
-        Button("CloseButton", pause.transform, pauseManager, "ResumeGame", 0, -200, "Close");
+        Button("CloseMenuButton", pause.transform, pauseManager, "ResumeGame", 0, -200, "Close");
         GameObject settings = BuildSettings(menuCanvas.transform);
         Set(settings.Get<Settings>(), "Controller", cameraTarget);
         GameObject[] panels = Enumerable.Range(2, 4).Select(i => Make("Panel" + i, menuCanvas.transform).Off()).ToArray();

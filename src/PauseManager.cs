@@ -11,7 +11,8 @@ public class PauseManager : MonoBehaviour
     private void Awake()
     {
         instance = this;
-        // The pause outlasts a reload of the board from the menu (a language change).
+        // The sound's pause is global and outlasts a reload of the board from the menu (a language
+        // change), so each new board starts with its sound on.
         AudioListener.pause = false;
     }
 

@@ -197,16 +197,18 @@ public class RunAndMetaTests : Play
     }
 
     [Fact]
-    public void EscapeOpensTheMenuAndStopsTimeHHidesTheUiAndSpeedKeysScaleTime()
+    public void EscapeOpensTheMenuAndPausesTheSoundCloseResumesHHidesTheUiAndSpeedKeysScaleTime()
     {
         Boot();
         EnterWithJack();
 
         Do("key Escape");
         Assert.NotNull(Start.Find("MenuCanvas/PausePanel/CodexButton"));
-        Assert.Equal(0f, Time.timeScale);
+        // The pause stops the sound and leaves the game clock running.
+        Assert.True(AudioListener.pause);
+        Assert.Equal(1f, Time.timeScale);
         Do("key F");
-        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(2f, Time.timeScale);
         Do("key N");
         Assert.Equal(1f, Time.timeScale);
         Do("key F", "key F", "key S");
@@ -217,6 +219,12 @@ public class RunAndMetaTests : Play
         Assert.Null(Start.Find("RollButton"));
         Do("wait 0.1");
         Assert.NotNull(Start.Find("GameUI/RollButton"));
+
+        Do("click CloseMenuButton");
+        Assert.Null(Start.Find("MenuCanvas"));
+        Assert.False(AudioListener.pause);
+        Do("click RollButton", "wait 2");
+        Assert.Equal(1, Board.totalRollCount);
     }
 
     [Fact]
@@ -370,16 +378,13 @@ public class RunAndMetaTests : Play
     }
 
     [Fact]
-    public void TheCodexOpensOnceTimeRunsAgainAndShowsDetailsAndDroppedTrinkets()
+    public void TheCodexOpensFromTheMenuAndShowsDetailsAndDroppedTrinkets()
     {
         Boot();
         Save.instance.PlayerPrefs.SetInt("didDropCosmicPetal", 1);
         Boot();
 
         Do("key Escape", "click CodexButton", "wait 1");
-        // The menu stopped time, so the codex waits.
-        Assert.Null(Start.Find("CodexPanel"));
-        Do("key N", "wait 1");
         Assert.Equal(20, Start.Find("CardList").transform.childCount);
 
         Do("click CardList/Queen", "wait 0.1");
@@ -391,7 +396,7 @@ public class RunAndMetaTests : Play
         Do("click CodexDetails(Clone)/Background/CloseButton", "wait 0.1");
         Assert.Null(Start.Find("CodexDetails(Clone)"));
 
-        Do("click TrinketsTab", "wait 0.1");
+        Do("click CodexPanel/BackButton", "click TrinketsButton", "wait 1");
         Transform list = Start.Find("CardList").transform;
         Assert.Equal(5, list.childCount);
         Assert.Equal(new[] { false, true, false, false, false }, list.Cast<Transform>().Select(t => t.GetComponent<TrinketInfo>().droppedIndicator.activeSelf));
@@ -427,6 +432,23 @@ public class RunAndMetaTests : Play
         Assert.Null(Start.Find("GameplayTab/Highlight"));
         Do("click ControlsTab");
         Assert.Equal("PlaystationControlIcon", Start.Find("ControlIcon").GetComponent<Image>().sprite.name);
+    }
+
+    [Fact]
+    public void ALanguageChangeInTheMenuReloadsTheBoardWithTheHeroesShownAndTheSoundOn()
+    {
+        Boot();
+        Do("key Escape", "click SettingsButton");
+        TMP_Dropdown language = Start.Find("Language").GetComponent<TMP_Dropdown>();
+        language.value = 6;
+
+        Start.Find("SettingsPanel").GetComponent<Settings>().Settings_GamePlay_ChangeLanguage(language);
+        Do("wait 1");
+
+        Assert.Null(Start.Find("MenuCanvas"));
+        Assert.False(AudioListener.pause);
+        Assert.Equal(20, Board.heroSelectionPanelContent.transform.childCount);
+        Assert.All(Board.heroSelectionPanelContent.transform.Cast<Transform>(), card => Assert.Equal(1f, card.GetComponent<CanvasGroup>().alpha));
     }
 
     [Fact]

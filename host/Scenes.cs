@@ -40,7 +40,10 @@ public static partial class Scenes
         GameManager gameManager = Make("GameManager", null, typeof(GameManager)).Get<GameManager>();
         GameObject audio = Make("GameAudioManager", null, typeof(GameAudioManager));
         AudioTemplates(audio.Get<GameAudioManager>());
-        audio.Add<SFX>().sources = audio.transform.Cast<Transform>().Select(t => t.GetComponent<AudioSource>()).ToArray();
+        SFX sfx = audio.Add<SFX>();
+        sfx.sources = audio.transform.Cast<Transform>().Select(t => t.GetComponent<AudioSource>()).ToArray();
+        // The game's effects are the sounds the autism filter mutes.
+        sfx.disableForAutismFilter = true;
         Music music = Make("Music", null, typeof(Music), typeof(AudioSource)).Get<Music>();
         music.source = music.Get<AudioSource>();
         // One clip per music intensity (0 to 2), as ChangeMusicIntensity indexes them.
@@ -327,7 +330,7 @@ public static partial class Scenes
         Button("TrinketsButton", pause.transform, gameCanvas, "OpenTrinkets", 0, 0, "Trinkets");
         Button("SettingsButton", pause.transform, menu, "OpenPanel", 0, -100, "Settings", 1);
         GameObject settings = BuildSettings(menuCanvas.transform);
-        Set(settings.Get<Settings>(), "Controller", cameraTarget);
+        Set(canvas.GetComponent<Settings>(), "Controller", cameraTarget);
         GameObject[] panels = Enumerable.Range(2, 4).Select(i => Make("Panel" + i, menuCanvas.transform).Off()).ToArray();
         GameObject codex = Make("CodexPanel", menuCanvas.transform, typeof(CodexPanel)).Off();
         menu.panels = new[] { pause, settings }.Concat(panels).Append(codex).ToArray();
@@ -357,11 +360,15 @@ public static partial class Scenes
         return menuCanvas;
     }
 
-    /// <summary>The settings panel (menu panel 1): a tab row with a highlight child 0, one content per tab, the controls.</summary>
+    /// <summary>
+    /// The settings panel (menu panel 1): a tab row with a highlight child 0, one content per tab, the controls,
+    /// each wired to its handler. Settings sits on the canvas, which is active when the board loads, so its
+    /// Start applies the saved settings then.
+    /// </summary>
     static GameObject BuildSettings(Transform menu)
     {
-        GameObject panel = Make("SettingsPanel", menu, typeof(Settings)).Off();
-        Settings settings = panel.Get<Settings>();
+        GameObject panel = Make("SettingsPanel", menu).Off();
+        Settings settings = menu.parent.gameObject.Add<Settings>();
         string[] names = { "Gameplay", "Audio", "Controls", "Graphics" };
         settings.tabs = names.Select((n, i) => Button(n + "Tab", panel.transform, settings, "OpenPanel", -300 + 200 * i, 300, n, i).gameObject).ToArray();
         foreach (GameObject tab in settings.tabs)
@@ -369,17 +376,23 @@ public static partial class Scenes
             Make("Highlight", tab.transform, typeof(Image)).transform.SetSiblingIndex(0);
         }
         settings.contents = names.Select(n => Make(n, panel.transform)).ToArray();
-        var controls = new (int tab, string name, Type type)[]
+        var controls = new (int tab, string name, Type type, string handler)[]
         {
-            (0, "Language", typeof(TMP_Dropdown)), (0, "TutorialToggle", typeof(Toggle)), (0, "InputDevice", typeof(TMP_Dropdown)),
-            (0, "CameraSensitivity", typeof(Slider)), (0, "CameraMode", typeof(TMP_Dropdown)), (1, "MasterVolume", typeof(Slider)),
-            (1, "TrackVolume", typeof(Slider)), (1, "SoundEffects", typeof(Slider)), (1, "SpeechVolume", typeof(Slider)),
-            (1, "AutismFilter", typeof(Toggle)), (3, "Fullscreen", typeof(Toggle)), (3, "GraphicsQuality", typeof(TMP_Dropdown)),
-            (3, "VSync", typeof(Toggle)), (3, "ShadowQuality", typeof(TMP_Dropdown)), (3, "VFXQuality", typeof(TMP_Dropdown)), (3, "PostProcessing", typeof(TMP_Dropdown)),
+            (0, "Language", typeof(TMP_Dropdown), "Settings_GamePlay_ChangeLanguage"), (0, "TutorialToggle", typeof(Toggle), "Settings_GamePlay_ChangeTutorialToggle"),
+            (0, "InputDevice", typeof(TMP_Dropdown), "Settings_GamePlay_ChangeInputMode"), (0, "CameraSensitivity", typeof(Slider), "Settings_GamePlay_ChangeCameraSensitivity"),
+            (0, "CameraMode", typeof(TMP_Dropdown), "Settings_GamePlay_ChangeCameraMode"), (1, "MasterVolume", typeof(Slider), "Settings_Audio_ChangeMasterVolume"),
+            (1, "TrackVolume", typeof(Slider), "Settings_Audio_ChangeTrackVolume"), (1, "SoundEffects", typeof(Slider), "Settings_Audio_ChangeSoundEffects"),
+            (1, "SpeechVolume", typeof(Slider), "Settings_Audio_ChangeSpeechVolume"), (1, "AutismFilter", typeof(Toggle), "Settings_Audio_ChangeAutismToggle"),
+            (3, "Fullscreen", typeof(Toggle), "Settings_Graphics_ChangeFullscreen"), (3, "GraphicsQuality", typeof(TMP_Dropdown), "Settings_Graphics_ChangeGraphicsQuality"),
+            (3, "VSync", typeof(Toggle), "Settings_Graphics_ChangeVSync"), (3, "ShadowQuality", typeof(TMP_Dropdown), "Settings_Graphics_ChangeShadowQuality"),
+            (3, "VFXQuality", typeof(TMP_Dropdown), "Settings_Graphics_ChangeVFXQuality"), (3, "PostProcessing", typeof(TMP_Dropdown), "Settings_Graphics_ChangePostProcessing"),
         };
-        foreach (var (tab, name, type) in controls)
+        foreach (var (tab, name, type, handler) in controls)
         {
-            Set(settings, name, Make(name, settings.contents[tab].transform, type).components[1]);
+            Component input = Make(name, settings.contents[tab].transform, type).components[1];
+            Set(settings, name, input);
+            // The handler takes the control itself, as the scene wires its value-changed event.
+            ((input as Slider)?.onValueChanged ?? (input as Toggle)?.onValueChanged ?? ((TMP_Dropdown)input).onValueChanged).AddPersistentListener(settings, handler, input);
         }
         settings.RenderPipelineAssets = new[] { "Low", "Medium", "High" }.Select(n => new UnityEngine.Rendering.RenderPipelineAsset { name = n }).ToArray();
         ControlButton control = Make("ControlIcon", settings.contents[2].transform, typeof(Image), typeof(ControlButton)).Get<ControlButton>();
@@ -462,10 +475,10 @@ public static partial class Scenes
         return go;
     }
 
-    /// <summary>A button with a text child 0, its click wired to target.method as the scene wires it.</summary>
+    /// <summary>A button with a text child 0 and its hover and press sounds, its click wired to target.method as the scene wires it.</summary>
     static Button Button(string name, Transform parent, UnityEngine.Object target, string method, float x, float y, string label, int? argument = null)
     {
-        GameObject go = Make(name, parent, typeof(Image), typeof(Button)).At(x, y, 200, 60);
+        GameObject go = Make(name, parent, typeof(Image), typeof(Button), typeof(ButtonSFX)).At(x, y, 200, 60);
         Text("Text", go.transform, label);
         if (target != null)
         {
@@ -509,12 +522,21 @@ public static partial class Scenes
         return new AudioClip { name = name };
     }
 
-    /// <summary>One AudioSource template child (named after the field, with "Sound") for each AudioSource field of the manager.</summary>
+    /// <summary>
+    /// One AudioSource template child (named after the field, with "Sound", its clip named after the field) for
+    /// each AudioSource field of the manager; each per-sound volume of the manager (its [Range] fields) at 0.8.
+    /// </summary>
     static void AudioTemplates(MonoBehaviour manager)
     {
         foreach (FieldInfo field in manager.GetType().GetFields().Where(f => f.FieldType == typeof(AudioSource)))
         {
-            field.SetValue(manager, Make(field.Name + "Sound", manager.transform, typeof(AudioSource)).Get<AudioSource>());
+            AudioSource source = Make(field.Name + "Sound", manager.transform, typeof(AudioSource)).Get<AudioSource>();
+            source.clip = Clip(field.Name);
+            field.SetValue(manager, source);
+        }
+        foreach (FieldInfo field in manager.GetType().GetFields().Where(f => f.GetCustomAttribute<RangeAttribute>() != null))
+        {
+            field.SetValue(manager, 0.8f);
         }
     }
 

@@ -44,8 +44,8 @@ public static class Start
     }
 
     /// <summary>
-    /// Runs one command: click, drag, key, wait, show or quit. Click, drag and key are followed by
-    /// one frame. Returns false on quit (after OnApplicationQuit has run).
+    /// Runs one command: click, drag, key, set, wait, show or quit. Click, drag, key and set are followed
+    /// by one frame. Returns false on quit (after OnApplicationQuit has run).
     /// </summary>
     public static bool Execute(string line, TextWriter output)
     {
@@ -77,6 +77,9 @@ public static class Start
                 return true;
             case "drag" when targets.Length == 2 && !targets.Contains(null):
                 EngineLoop.Drag(targets[0], targets[1]);
+                EngineLoop.Frame();
+                return true;
+            case "set" when targets.Length == 2 && targets[0] != null && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float value) && Move(targets[0], value):
                 EngineLoop.Frame();
                 return true;
             case "key" when keys.Length > 0 && !keys.Contains(KeyCode.None):
@@ -117,12 +120,36 @@ public static class Start
         return found;
     }
 
+    /// <summary>Moves the object's control as the player would: a Toggle to 0/1, a Slider to a number, a dropdown to an index.</summary>
+    static bool Move(GameObject go, float value)
+    {
+        Toggle toggle = go.GetComponent<Toggle>();
+        Slider slider = go.GetComponent<Slider>();
+        TMP_Dropdown dropdown = go.GetComponent<TMP_Dropdown>();
+        if (toggle != null)
+        {
+            toggle.isOn = value != 0;
+        }
+        else if (slider != null)
+        {
+            slider.value = value;
+        }
+        else if (dropdown != null)
+        {
+            dropdown.value = (int)value;
+        }
+        return toggle != null || slider != null || dropdown != null;
+    }
+
     static IEnumerable<GameObject> Active(GameObject go)
     {
         return go.activeSelf ? new[] { go }.Concat(go.transform.Cast<Transform>().SelectMany(t => Active(t.gameObject))) : Enumerable.Empty<GameObject>();
     }
 
-    /// <summary>The screen: one line an active object, with its text, sprite, button state and transparency.</summary>
+    /// <summary>
+    /// The screen: one line an active object, with its text, sprite, button state, control value, sound
+    /// (clip and volume, for the speakers) and transparency.
+    /// </summary>
     static void Show(GameObject go, int depth, TextWriter output)
     {
         if (!go.activeSelf)
@@ -145,6 +172,26 @@ public static class Start
         {
             line += button.interactable ? " [button]" : " [button, off]";
         }
+        Slider slider = go.GetComponent<Slider>();
+        Toggle toggle = go.GetComponent<Toggle>();
+        TMP_Dropdown dropdown = go.GetComponent<TMP_Dropdown>();
+        AudioSource audio = go.GetComponent<AudioSource>();
+        if (slider != null)
+        {
+            line += " [slider " + Number(slider.value) + "]";
+        }
+        if (toggle != null)
+        {
+            line += " [toggle " + (toggle.isOn ? 1 : 0) + "]";
+        }
+        if (dropdown != null)
+        {
+            line += " [dropdown " + dropdown.value + "]";
+        }
+        if (audio != null)
+        {
+            line += (audio.clip != null ? " <" + audio.clip.name + ">" : "") + " volume " + Number(audio.volume);
+        }
         if (go.GetComponent<CanvasGroup>()?.alpha == 0)
         {
             line += " (transparent)";
@@ -154,5 +201,10 @@ public static class Start
         {
             Show(child.gameObject, depth + 1, output);
         }
+    }
+
+    static string Number(float value)
+    {
+        return value.ToString("0.###", CultureInfo.InvariantCulture);
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the TextMesh Pro text package (TMPro); not the package itself.
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace TMPro
 {
@@ -8,8 +9,23 @@ namespace TMPro
         public string text = "";
     }
 
+    /// <summary>Setting value raises onValueChanged when the value differs, as the package's dropdown does.</summary>
     public class TMP_Dropdown : Component
     {
-        public int value;
+        int current;
+        public UnityEvent onValueChanged = new UnityEvent();
+
+        public int value
+        {
+            get { return current; }
+            set
+            {
+                if (current != value)
+                {
+                    current = value;
+                    onValueChanged.Invoke();
+                }
+            }
+        }
     }
 }

@@ -9,7 +9,8 @@ namespace UnityEngine.Events
 
     /// <summary>
     /// Runtime listeners (AddListener, not copied by Instantiate) and persistent ones: target, method
-    /// name and optional int argument, kept as serialized data so a copy's target is remapped.
+    /// name and optional argument (an int, or an object such as the control itself), kept as serialized
+    /// data so a copy's target is remapped.
     /// </summary>
     [Serializable]
     public class UnityEvent
@@ -19,7 +20,7 @@ namespace UnityEngine.Events
         {
             public Object target;
             public string methodName;
-            public int? argument;
+            public object argument;
         }
 
         [SerializeField] List<PersistentCall> persistentCalls = new List<PersistentCall>();
@@ -30,7 +31,7 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        internal void AddPersistentListener(Object target, string methodName, int? argument = null)
+        internal void AddPersistentListener(Object target, string methodName, object argument = null)
         {
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
@@ -39,13 +40,13 @@ namespace UnityEngine.Events
         {
             foreach (PersistentCall call in persistentCalls.ToArray())
             {
-                Type[] types = call.argument.HasValue ? new[] { typeof(int) } : Type.EmptyTypes;
+                Type[] types = call.argument != null ? new[] { call.argument.GetType() } : Type.EmptyTypes;
                 MethodInfo method = null;
                 for (Type t = call.target.GetType(); method == null; t = t.BaseType)
                 {
                     method = t.GetMethod(call.methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, types, null);
                 }
-                method.Invoke(call.target, BindingFlags.DoNotWrapExceptions, null, call.argument.HasValue ? new object[] { call.argument.Value } : null, null);
+                method.Invoke(call.target, BindingFlags.DoNotWrapExceptions, null, call.argument != null ? new[] { call.argument } : null, null);
             }
             foreach (UnityAction listener in listeners.ToArray())
             {

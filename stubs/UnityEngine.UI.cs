@@ -41,15 +41,45 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>Setting value raises onValueChanged when the value differs, as the engine's slider does.</summary>
     public class Slider : Component
     {
-        public float value;
+        float current;
         public float maxValue = 1f;
+        public UnityEvent onValueChanged = new UnityEvent();
+
+        public float value
+        {
+            get { return current; }
+            set
+            {
+                if (current != value)
+                {
+                    current = value;
+                    onValueChanged.Invoke();
+                }
+            }
+        }
     }
 
+    /// <summary>Setting isOn raises onValueChanged when the value differs, as the engine's toggle does.</summary>
     public class Toggle : Component
     {
-        public bool isOn;
+        bool current;
+        public UnityEvent onValueChanged = new UnityEvent();
+
+        public bool isOn
+        {
+            get { return current; }
+            set
+            {
+                if (current != value)
+                {
+                    current = value;
+                    onValueChanged.Invoke();
+                }
+            }
+        }
     }
 
     public class ScrollRect : Behaviour

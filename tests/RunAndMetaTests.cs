@@ -410,6 +410,9 @@ public class RunAndMetaTests : Play
         Save.instance.PlayerPrefs.SetInt("InputMode", 2);
         Boot();
 
+        // Applied when the board loads, before the panel is first opened.
+        Assert.Equal(0.7f, GameObject.Find("Global Volume").GetComponent<UnityEngine.Rendering.Volume>().weight);
+        Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
         Do("key Escape", "click SettingsButton");
 
         Assert.Null(Start.Find("MenuCanvas/PausePanel"));
@@ -417,8 +420,6 @@ public class RunAndMetaTests : Play
         Assert.False(Start.Find("TutorialToggle").GetComponent<Toggle>().isOn);
         // The input device is read back under the name it is saved as.
         Assert.Equal(2, Start.Find("InputDevice").GetComponent<TMP_Dropdown>().value);
-        Assert.Equal(0.7f, GameObject.Find("Global Volume").GetComponent<UnityEngine.Rendering.Volume>().weight);
-        Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
 
         Do("click AudioTab");
         Assert.Null(Start.Find("SettingsPanel/Gameplay/TutorialToggle"));
@@ -427,6 +428,31 @@ public class RunAndMetaTests : Play
         Assert.Null(Start.Find("GameplayTab/Highlight"));
         Do("click ControlsTab");
         Assert.Equal("PlaystationControlIcon", Start.Find("ControlIcon").GetComponent<Image>().sprite.name);
+    }
+
+    [Fact]
+    public void SettingsMovedInThePanelAreSavedAtOnceAndApplied()
+    {
+        Boot();
+
+        Do("key Escape", "click SettingsButton", "set TutorialToggle 0", "set InputDevice 1", "click ControlsTab");
+        Assert.Contains("ControlIcon <XboxControlIcon>", Do("show Controls"));
+        Do("click GraphicsTab", "set PostProcessing 0", "set ShadowQuality 1", "set Fullscreen 0");
+        Assert.Equal(0, GameObject.Find("Global Volume").GetComponent<UnityEngine.Rendering.Volume>().weight);
+        Assert.Equal(ShadowQuality.HardOnly, QualitySettings.shadows);
+        Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
+        Do("click AudioTab", "set MasterVolume 0.3", "set TrackVolume 0.6");
+        string prefs = File.ReadAllText(Path.Combine(folder, "Preferences.json"));
+        Assert.Contains("{\"key\":\"MasterVolume\",\"value\":\"0.3\"}", prefs);
+        Assert.Contains("{\"key\":\"TrackVolume\",\"value\":\"0.6\"}", prefs);
+        Assert.EndsWith("volume 0.18", Do("show Music").Trim());
+
+        // A new language reloads the board in it; key N undoes the pause the menu set.
+        Do("click GameplayTab", "set Language 6", "key N", "wait 1", "click HeroCard(Clone)", "wait 1", "click EnterButton", "wait 5");
+        Assert.Equal(6, Save.instance.PlayerPrefs.GetInt("Language", 0));
+        Assert.Equal("Würfeln (5)", RollText());
+        Assert.Contains("CurrentStage \"Stufe 2/30\"", Do("show StageTracker"));
+        Assert.Null(Start.Find("Tutorial(Clone)"));
     }
 
     [Fact]

@@ -26,6 +26,18 @@ public class StageLoopTests : Play
     }
 
     [Fact]
+    public void ARollAndAButtonPressAreHeard()
+    {
+        Enter();
+
+        Do("click RollButton");
+
+        // The roll's own volume 0.8 times master 1 and sound effects 0.5.
+        Assert.Contains("DiceRollSound(Clone) <DiceRoll> volume 0.4", Do("show DiceRollSound(Clone)"));
+        Assert.Contains("ButtonClickedSound(Clone) <ButtonClicked> volume 1", Do("show ButtonClickedSound(Clone)"));
+    }
+
+    [Fact]
     public void DieDroppedOnAMonsterSlotItMatchesFillsTheSlot()
     {
         Enter();

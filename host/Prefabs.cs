@@ -64,7 +64,8 @@ public static partial class Scenes
         Make("Coin", bonusCoinPrefab.transform, typeof(Image));
         tutorialPrefab = Prefab("Tutorial", typeof(CanvasGroup), typeof(FadeAndDestroy)).At(0, 100, 600, 300);
         tutorialPrefab.Get<CanvasGroup>().alpha = 0;
-        Make("Background", tutorialPrefab.transform, typeof(Image));
+        // A full-screen panel over the board (the pop-up sits 100 above the centre).
+        Make("Background", tutorialPrefab.transform, typeof(Image)).At(0, -100, 1920, 1080);
         Transform box = Make("Box", tutorialPrefab.transform).transform;
         Text("Title", box, "Tutorial");
         Text("Message", box, "");
@@ -185,10 +186,11 @@ public static partial class Scenes
         return card;
     }
 
-    /// <summary>Three dice slots in child 2 ("DiceSlots"), one per DiceSlot1..3 of the card's row.</summary>
+    /// <summary>Three dice slots in child 2 ("DiceSlots"), one per DiceSlot1..3 of the card's row, laid out by their widths.</summary>
     static List<GameObject> CardSlots(GameObject card)
     {
-        Transform slots = Make("DiceSlots", card.transform).transform;
+        Transform slots = Make("DiceSlots", card.transform, typeof(HorizontalLayoutGroup)).transform;
+        slots.GetComponent<HorizontalLayoutGroup>().spacing = 10;
         return Enumerable.Range(1, 3).Select(i => Slot("Slot" + i, slots, card, -200 + 100 * i, -60)).ToList();
     }
 

@@ -55,6 +55,7 @@ public static partial class Scenes
         Make("SteamAchievementManager", null, typeof(SteamAchievementManager));
         Make("PauseManager", null, typeof(PauseManager));
         Make("DiscordWebhook", null, typeof(DiscordWebhook));
+        Make("FPS", null, typeof(FPS));
         LocalizationManager localization = Make("LocalizationManager", null, typeof(LocalizationManager)).Get<LocalizationManager>();
         localization.sheetId = "tabs";
         localization.gId = "translations";
@@ -68,6 +69,8 @@ public static partial class Scenes
         gameManager.boardManager = board;
         gameManager.runInfoParser = parser;
         GameObject ui = BuildHud(canvas.transform, board, gameManager);
+        // Drawn before the board, so a tutorial opened on the board covers the buttons.
+        ui.transform.SetSiblingIndex(board.transform.GetSiblingIndex());
         BuildHeroSelection(canvas.transform, board, trinkets);
         GameCanvas gameCanvas = canvas.Add<GameCanvas>();
         RTSCameraTargetController cameraTarget = Make("CameraTarget", null, typeof(RTSCameraTargetController)).Get<RTSCameraTargetController>();
@@ -112,7 +115,8 @@ public static partial class Scenes
         parser.itemCardPrefab = itemCardPrefab;
         parser.cardStack = Make("Stack", t).At(900, 250).transform;
         GameObject monsterSlots = Make("MonsterCardSlots", t).At(0, 250);
-        parser.monsterCardSlots = Enumerable.Range(0, 6).Select(i => Make("MonsterCardSlot" + i, monsterSlots.transform).At(-750 + 300 * i, 0, 200, 280).transform).ToList();
+        // 380 apart: the widest monster slot rows (a Double and two slots) side by side take no die of the other.
+        parser.monsterCardSlots = Enumerable.Range(0, 6).Select(i => Make("MonsterCardSlot" + i, monsterSlots.transform).At(-950 + 380 * i, 0, 200, 280).transform).ToList();
         GameObject selection = Make("SelectionSlots", t).At(0, 250);
         parser.selectionSlots = Enumerable.Range(0, 3).Select(i => Make("SelectionSlot" + i, selection.transform).At(-300 + 300 * i, 0, 200, 280).transform).ToList();
         board.heroCardSlot = Make("HeroCardSlot", t).At(-650, -150, 200, 280).transform;
@@ -267,6 +271,8 @@ public static partial class Scenes
         Button wishlist = Button("WishlistButton", topBar.transform, null, null, 700, 0, "Wishlist");
         wishlist.gameObject.Add<CanvasGroup>();
         Wire(wishlist, wishlist.gameObject.Add<Wishlist>(), "WishlistButton");
+        GameObject logo = Make("LanleLorLogo", topBar.transform, typeof(Image), typeof(ReactToPointer), typeof(LanleLorLogoViewController)).At(0, 0, 200, 80);
+        logo.Get<LanleLorLogoViewController>().ReactToPointer = logo.Get<ReactToPointer>();
         Make("Inner", Make("Frame", p, typeof(UIDissolve)).transform, typeof(UIDissolve));
         GameObject scrollView = Make("ScrollView", p, typeof(ScrollRect)).At(0, 0, 1800, 400);
         GameObject content = Make("Content", scrollView.transform, typeof(HorizontalLayoutGroup));
@@ -316,10 +322,10 @@ public static partial class Scenes
         board.Get<RunInfoParser>().heroSelectionPanel = panel;
     }
 
-    /// <summary>The menu opened with Esc; panel 6 is the codex.</summary>
+    /// <summary>The menu opened with Esc, a full-screen panel over the board; panel 6 is the codex.</summary>
     static GameObject BuildMenu(Transform canvas, BoardManager board, RTSCameraTargetController cameraTarget)
     {
-        GameObject menuCanvas = Make("MenuCanvas", canvas, typeof(Menu)).Off();
+        GameObject menuCanvas = Make("MenuCanvas", canvas, typeof(Menu), typeof(Image)).At(0, 0, 1920, 1080).Off();
         Menu menu = menuCanvas.Get<Menu>();
         GameObject pause = Make("PausePanel", menuCanvas.transform);
         GameCanvas gameCanvas = canvas.GetComponent<GameCanvas>();

@@ -70,6 +70,13 @@ public static class Start
                 {
                     Show(go, 0, output);
                 }
+                foreach (string label in rest == "" ? GUI.labels : new List<string>())
+                {
+                    output.WriteLine("OnGUI \"" + label + "\"");
+                }
+                return true;
+            case "click" or "drag" when targets.FirstOrDefault() is GameObject target && Cover(target) is GameObject cover:
+                output.WriteLine("cannot do: " + line + " (covered by " + cover.transform.parent?.name + "/" + cover.name + ")");
                 return true;
             case "click" when targets[0] != null:
                 EngineLoop.Click(targets[0]);
@@ -94,7 +101,8 @@ public static class Start
 
     /// <summary>
     /// The first active scene object, depth-first, whose name (or else whose text) is the path's
-    /// first part; each further '/' part is looked up the same way below the one before.
+    /// first part, or the n-th one for a part ending in "#n"; each further '/' part is looked up the
+    /// same way below the one before.
     /// </summary>
     public static GameObject Find(string path)
     {
@@ -106,8 +114,12 @@ public static class Start
         GameObject found = null;
         foreach (string part in path.Split('/'))
         {
+            int at = part.LastIndexOf('#');
+            int n = 0;
+            string name = at > 0 && int.TryParse(part.Substring(at + 1), out n) && n > 0 ? part.Substring(0, at) : part;
+            int index = name == part ? 0 : n - 1;
             List<GameObject> all = scope.SelectMany(Active).ToList();
-            found = all.FirstOrDefault(go => go.name == part) ?? all.FirstOrDefault(go => go.GetComponent<TMP_Text>()?.text == part);
+            found = all.Where(go => go.name == name).ElementAtOrDefault(index) ?? all.Where(go => go.GetComponent<TMP_Text>()?.text == name).ElementAtOrDefault(index);
             if (found == null)
             {
                 return null;
@@ -115,6 +127,18 @@ public static class Start
             scope = found.transform.Cast<Transform>().Select(t => t.gameObject);
         }
         return found;
+    }
+
+    /// <summary>
+    /// The topmost open full-screen panel (an Image as large as the screen) drawn after the object
+    /// and over its position, which the pointer meets first; null when there is none.
+    /// </summary>
+    static GameObject Cover(GameObject target)
+    {
+        List<GameObject> drawn = EngineLoop.ActiveObjects();
+        Vector3 at = target.transform.position;
+        return drawn.Skip(drawn.IndexOf(target) + 1).LastOrDefault(go => go.GetComponent<Image>() != null && go.transform is RectTransform rect
+            && rect.sizeDelta.x >= 1920 && rect.sizeDelta.y >= 1080 && Math.Abs(at.x - rect.position.x) * 2 <= rect.sizeDelta.x && Math.Abs(at.y - rect.position.y) * 2 <= rect.sizeDelta.y);
     }
 
     static IEnumerable<GameObject> Active(GameObject go)

@@ -10,7 +10,7 @@ namespace Steamworks
     }
 
     /// <summary>
-    /// Achievements and stats kept in memory for the session.
+    /// Achievements and stats kept in memory for the session; each achievement set is logged.
     /// </summary>
     public static class SteamUserStats
     {
@@ -20,6 +20,7 @@ namespace Steamworks
         public static void SetAchievement(string name)
         {
             achievements.Add(name);
+            Debug.Log("Achievement set: " + name);
         }
 
         public static void StoreStats()

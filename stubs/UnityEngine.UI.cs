@@ -1,5 +1,7 @@
 // Stand-in for the game engine's UI package (UnityEngine.UI); not the engine itself.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -32,9 +34,15 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
+        /// <summary>Clicked only while interactable and no CanvasGroup on it or above it is set not interactable.</summary>
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable)
+            bool groupsAllow = true;
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                groupsAllow &= t.GetComponent<CanvasGroup>()?.interactable != false;
+            }
+            if (interactable && groupsAllow)
             {
                 onClick.Invoke();
             }
@@ -58,8 +66,21 @@ namespace UnityEngine.UI
         public float verticalNormalizedPosition;
     }
 
+    /// <summary>Lays its active children side by side by their widths, centred, with spacing between them.</summary>
     public class HorizontalLayoutGroup : Behaviour
     {
+        public float spacing;
+
+        internal void Layout()
+        {
+            List<RectTransform> children = transform.Cast<RectTransform>().Where(c => c.gameObject.activeSelf).ToList();
+            float x = -(children.Sum(c => c.sizeDelta.x) + spacing * (children.Count - 1)) / 2f;
+            foreach (RectTransform child in children)
+            {
+                child.localPosition = new Vector3(x + child.sizeDelta.x / 2f, child.localPosition.y, child.localPosition.z);
+                x += child.sizeDelta.x + spacing;
+            }
+        }
     }
 
     public static class LayoutRebuilder

@@ -61,6 +61,9 @@ namespace UnityEngine
 
     public static class GUI
     {
+        /// <summary>What Label drew in the last OnGUI pass.</summary>
+        internal static readonly System.Collections.Generic.List<string> labels = new System.Collections.Generic.List<string>();
+
         public static Color color { get; set; }
         public static int depth { get; set; }
         public static GUISkin skin { get; } = new GUISkin();
@@ -71,6 +74,7 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text)
         {
+            labels.Add(text);
         }
     }
 }

@@ -126,7 +126,10 @@ namespace UnityEngine
             RunCoroutines(false);
             RunInvokes();
             SendToLive("LateUpdate");
+            RunLayouts();
             RunTriggers();
+            GUI.labels.Clear();
+            SendToLive("OnGUI");
             RunCoroutines(true);
             RunDestroys();
             if (pendingScene.HasValue)
@@ -504,6 +507,15 @@ namespace UnityEngine
             obj.destroyed = true;
             coroutines.RemoveAll(co => co.owner.destroyed);
             invokes.RemoveAll(i => i.target.destroyed);
+        }
+
+        /// <summary>Each enabled layout group in the active hierarchy places its children, as the canvas does before drawing.</summary>
+        static void RunLayouts()
+        {
+            foreach (UI.HorizontalLayoutGroup group in ActiveObjects().SelectMany(o => o.components.OfType<UI.HorizontalLayoutGroup>()).Where(g => g.enabledFlag).ToList())
+            {
+                Call(group.Layout);
+            }
         }
 
         /// <summary>Enter/exit for each pair of enabled 2D colliders (one a trigger) whose boxes came to overlap or stopped.</summary>

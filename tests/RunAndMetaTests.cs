@@ -45,12 +45,12 @@ public class RunAndMetaTests : Play
         Do("click Jack", "wait 1", "click TrinketSlots/Trinket(Clone)", "wait 0.1", "click TrinketList/Trinket(Clone)", "click EnterButton", "wait " + wait);
     }
 
-    /// <summary>Rolls and ends the turn until the monsters have killed the hero.</summary>
+    /// <summary>Rolls and ends the turn (closing the tutorials on the way) until the monsters have killed the hero.</summary>
     void LoseTheRun()
     {
         for (int turn = 0; turn < 20 && GameManager.Instance.state != GameState.Defeat; turn++)
         {
-            Do("click RollButton", "wait 2", "click EndTurnButton", "wait 5");
+            Do("click OK", "wait 0.5", "click RollButton", "wait 2", "click OK", "wait 0.5", "click EndTurnButton", "wait 5");
         }
     }
 
@@ -59,7 +59,7 @@ public class RunAndMetaTests : Play
     {
         Parser.ChangeRunId(4008);
         EnterWithJack();
-        Do("click RollButton", "wait 2", "key LeftShift P", "wait 2", "click EndTurnButton", "wait 6");
+        Do("click OK", "wait 0.5", "click RollButton", "wait 2", "click OK", "key LeftShift P", "wait 2", "click EndTurnButton", "wait 6");
     }
 
     [Fact]
@@ -69,7 +69,7 @@ public class RunAndMetaTests : Play
         Save.instance.PlayerPrefs.SetInt("didDropCreatureHead", 1);
         Boot();
         EnterWithJackAndTheFirstTrinket();
-        Do("click RollButton", "wait 2", "click EndTurnButton", "wait 6");
+        Do("click OK", "wait 0.5", "click RollButton", "wait 2", "click OK", "wait 0.5", "click EndTurnButton", "wait 6");
         int hp = Hero.hp;
         string held = Do("show DiceHolder");
         Assert.True(hp < 12);
@@ -282,11 +282,11 @@ public class RunAndMetaTests : Play
     {
         Boot();
         EnterWithJack();
-        Do("click OK");
+        Do("click OK", "wait 0.5");
         GameObject die = null;
         for (int turn = 0; turn < 6 && die == null; turn++)
         {
-            Do("click RollButton", "wait 2");
+            Do("click RollButton", "wait 2", "click OK", "wait 0.5");
             die = GameObject.FindGameObjectsWithTag("Dice").FirstOrDefault(d => d.name == "Dice6(Clone)" || d.name.StartsWith("AbilityDice"));
             if (die == null)
             {
@@ -299,7 +299,7 @@ public class RunAndMetaTests : Play
         Do("drag " + die.name + " HeroCardSlot/HeroCard(Clone)/DiceSlots/Exact6", "wait 1");
         Assert.Contains("SpecialIcon <JackIcon> [button]", Do("show HeroCardSlot"));
         int dice = Board.diceSlots.Count(slot => slot.childCount > 0);
-        Do("click SpecialIcon", "wait 2");
+        Do("click OK", "wait 0.5", "click SpecialIcon", "wait 2");
 
         Assert.Equal(dice + 2, Board.diceSlots.Count(slot => slot.childCount > 0));
         Assert.False(Hero.specialIcon.GetComponent<Button>().interactable);
@@ -443,7 +443,7 @@ public class RunAndMetaTests : Play
         }
         Assert.Contains("CurrentStage \"Stage 2/30\"", tracker);
         Assert.Contains("Upcoming0 (transparent)", tracker);
-        Do("click Reveal", "wait 0.5");
+        Do("click OK", "wait 0.5", "click Reveal", "wait 0.5");
         Assert.DoesNotContain("(transparent)", Do("show StageTracker"));
 
         // On the last stage of a run there is no gate to reveal.
@@ -451,7 +451,7 @@ public class RunAndMetaTests : Play
         Parser.ChangeRunId(4008);
         EnterWithJack();
         Assert.Contains("CurrentStage \"Stage 2/2\"", Do("show StageTracker"));
-        Do("click Reveal", "wait 0.5");
+        Do("click OK", "wait 0.5", "click Reveal", "wait 0.5");
         Assert.DoesNotContain("Upcoming", Do("show StageTracker"));
     }
 
@@ -466,12 +466,12 @@ public class RunAndMetaTests : Play
         EnterWithJackAndTheFirstTrinket(8);
         Assert.Equal("Roll (5)", RollText());
 
-        Do("click Trickster's Note", "wait 4");
+        Do("click OK", "wait 0.5", "click Trickster's Note", "wait 4");
 
         Assert.Equal("2", Board.goldAmountText.text);
         Assert.Equal("Roll (6)", RollText());
         Assert.Contains("ItemName \"Trickster's Note\"", Do("show InventoryContent"));
-        Do("click PassButton", "wait 5", "click RollButton", "wait 2");
+        Do("click PassButton", "wait 5", "click OK", "wait 0.5", "click RollButton", "wait 2");
         Assert.Equal(6, Board.diceSlots.Count(slot => slot.childCount > 0));
     }
 

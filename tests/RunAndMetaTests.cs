@@ -238,6 +238,23 @@ public class RunAndMetaTests : Play
     }
 
     [Fact]
+    public void AnOpenTutorialOrTheMenuKeepsThePointerFromTheBoardUnderIt()
+    {
+        Boot();
+        EnterWithJack();
+        Do("click OK", "wait 0.5", "click RollButton", "wait 2");
+
+        // The first roll's tutorial covers End Turn until OK closes it.
+        Assert.Contains("cannot do: click EndTurnButton (covered by Tutorial(Clone)/Background)", Do("click EndTurnButton", "wait 5"));
+        Assert.Null(Start.Find("RollButton"));
+        Do("click OK", "wait 0.5", "click EndTurnButton", "wait 5");
+        Assert.NotNull(Start.Find("RollButton"));
+
+        Assert.Contains("cannot do: click RollButton (covered by GameCanvas/MenuCanvas)", Do("key Escape", "wait 0.5", "click RollButton"));
+        Assert.Equal(1, Board.totalRollCount);
+    }
+
+    [Fact]
     public void AltZeroUnlocksEveryHeroAndAltTSwitchesToTheTestRun()
     {
         Boot();

@@ -1,4 +1,4 @@
-// Stand-in for the game engine's player loop (scenes, messages, coroutines, triggers, pointer input); not the engine itself.
+// Stand-in for the game engine's player loop (scenes, messages, coroutines, layouts, triggers, IMGUI, pointer input); not the engine itself.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -232,11 +232,14 @@ public static partial class Scenes
         return icon.Get<Image>();
     }
 
-    /// <summary>Monster or boss card: child 3 "Front" (card back sprite) holds 0 the info tooltip and the damage slot.</summary>
+    /// <summary>
+    /// Monster or boss card: child 3 "Front" (card back sprite) holds 0 the info tooltip and the damage slot; the
+    /// image fades through its CanvasGroup (5009's phases); a boss's revive draws hold four 1s, so 5005 can rise once.
+    /// </summary>
     static GameObject EnemyCard(string name, System.Type infoType)
     {
         GameObject card = Card(name, name, infoType);
-        Image image = Make("Image", card.transform, typeof(Image)).At(0, 40, 180, 150).Get<Image>();
+        Image image = Make("Image", card.transform, typeof(Image), typeof(CanvasGroup)).At(0, 40, 180, 150).Get<Image>();
         GameObject title = Make("Title", card.transform, typeof(Image)).At(0, 120, 180, 30);
         TMP_Text nameText = Text("Name", title.transform, "").Get<TMP_Text>();
         List<GameObject> slots = CardSlots(card);
@@ -270,6 +273,7 @@ public static partial class Scenes
             boss.bossImage = image;
             boss.bossNameText = nameText;
             boss.bossStateIcons = stateIcons;
+            Set(boss, "unfoldProbabilityList", new List<int> { 1, 1, 1, 1, 0 });
         }
         return card;
     }

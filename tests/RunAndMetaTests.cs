@@ -396,7 +396,7 @@ public class RunAndMetaTests : Play
         Assert.Equal(5, list.childCount);
         Assert.Equal(new[] { false, true, false, false, false }, list.Cast<Transform>().Select(t => t.GetComponent<TrinketInfo>().droppedIndicator.activeSelf));
         Do("click BossesTab", "wait 0.1");
-        Assert.Equal(2, list.childCount);
+        Assert.Equal(12, list.childCount);
     }
 
     [Fact]

@@ -712,8 +712,8 @@ public class MonsterCardInfo : MonoBehaviour, IPointerClickHandler, IPointerEnte
 
                 // Chooses the card to spawn from the current companion, or from the last companion
                 // if the slot is empty. The mapping is the companion id minus 3927, so 6001 gives
-                // 2074 and 6020 gives 2093. Any other id (or no companion yet) leaves the value at
-                // 0, which finds no card, and then nothing spawns.
+                // 2074 and 6020 gives 2093. Any other id leaves the value at 0, which is passed on
+                // to GetMonsterCardById unchanged.
                 if (cardId == 2092)
                 {
                     var lastUsedCompanionCardId = boardManager.companionCardSlot.childCount != 0
@@ -805,7 +805,7 @@ public class MonsterCardInfo : MonoBehaviour, IPointerClickHandler, IPointerEnte
                     var totalLabRats = boardManager.GetComponent<RunInfoParser>().monsters.GetMonsterCardById(rats);
                     // Uses the same placement rule as card 2086: the first empty slot, unless that
                     // slot is index 5.
-                    if (totalLabRats != null && boardManager.GetComponent<RunInfoParser>().monsterCardSlots.Where(slot => slot.childCount == 0)
+                    if (boardManager.GetComponent<RunInfoParser>().monsterCardSlots.Where(slot => slot.childCount == 0)
                             .FirstOrDefault() != null)
                     {
                         if (boardManager.GetComponent<RunInfoParser>().monsterCardSlots

@@ -331,7 +331,7 @@ public class RunAndMetaTests : Play
         Boot();
         Do("click Jack", "wait 1", "click TrinketSlots/Trinket(Clone)", "wait 0.1");
         // Every trinket is locked on a fresh save, and picking a locked one does nothing.
-        Assert.Equal(5, Locks());
+        Assert.Equal(41, Locks());
         Do("click TrinketList/Trinket(Clone)", "wait 0.1");
         Assert.NotNull(Start.Find("TrinketSelectionPanel"));
         Assert.Equal(0, Board.trinketSlotsParentTransform.GetChild(0).GetComponent<TrinketInfo>().trinketId);
@@ -341,7 +341,7 @@ public class RunAndMetaTests : Play
         Do("click MenuButton", "wait 1", "click Jack", "wait 1", "click TrinketSlots/Trinket(Clone)", "wait 0.1");
 
         int dropped = Assert.Single(Board.GetComponent<TrinketUnlockManager>().unlockedTrinkets);
-        Assert.Equal(4, Locks());
+        Assert.Equal(40, Locks());
         // The list starts with the remove button, then the trinkets in id order.
         Assert.False(Start.Find("TrinketList").transform.GetChild(dropped - 8000).GetChild(2).gameObject.activeSelf);
     }
@@ -393,8 +393,8 @@ public class RunAndMetaTests : Play
 
         Do("click TrinketsTab", "wait 0.1");
         Transform list = Start.Find("CardList").transform;
-        Assert.Equal(5, list.childCount);
-        Assert.Equal(new[] { false, true, false, false, false }, list.Cast<Transform>().Select(t => t.GetComponent<TrinketInfo>().droppedIndicator.activeSelf));
+        Assert.Equal(41, list.childCount);
+        Assert.Equal(new[] { 1 }, Enumerable.Range(0, 41).Where(i => list.GetChild(i).GetComponent<TrinketInfo>().droppedIndicator.activeSelf));
         Do("click BossesTab", "wait 0.1");
         Assert.Equal(2, list.childCount);
     }
@@ -461,7 +461,7 @@ public class RunAndMetaTests : Play
         Boot();
         Save.instance.PlayerPrefs.SetInt("didDropCreatureHead", 1);
         Boot();
-        // Run 4009 opens on a shop whose tier-3 offer is the Trickster's Note; the Creature Head pays for it.
+        // Run 4009 opens on a shop whose third offer is the Trickster's Note; the Creature Head pays for it.
         Parser.ChangeRunId(4009);
         EnterWithJackAndTheFirstTrinket(8);
         Assert.Equal("Roll (5)", RollText());

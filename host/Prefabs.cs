@@ -118,8 +118,10 @@ public static partial class Scenes
         A("goldCoinLootPrefab", Coin("GoldCoinLoot", "CoinLoot", typeof(CoinLoot)));
         A("passiveItemPrefab", InventoryItem("PassiveItem"));
         A("itemPrefab", InventoryItem("Item"));
-        A("randomlyAcquiredItemPrefab", InventoryItem("RandomlyAcquiredItem", typeof(AutoDestroyRandomlyAcquiredItem)));
-        A("lastAcquiredItemPrefab", InventoryItem("LastAcquiredItem"));
+        A("randomlyAcquiredItemPrefab", Prefab("RandomlyAcquiredItem", typeof(AutoDestroyRandomlyAcquiredItem), typeof(CanvasGroup), typeof(Image)).At(0, 0, 80, 80));
+        GameObject lastAcquired = Prefab("LastAcquiredItem", typeof(CanvasGroup)).At(0, 0, 80, 80);
+        Make("InventoryImage", lastAcquired.transform, typeof(Image), typeof(ReactToPointer));
+        A("lastAcquiredItemPrefab", lastAcquired);
         GameObject reroll = Prefab("RerollItems", typeof(CanvasGroup));
         GameObject rerollPrice = Make("RerollPrice", reroll.transform, typeof(PriceSlot), typeof(Image), typeof(BoxCollider2D), typeof(CanvasGroup)).At(0, -300, 90, 90);
         rerollPrice.Get<BoxCollider2D>().isTrigger = true;

@@ -465,12 +465,13 @@ public partial class BoardManager : MonoBehaviour
         rollDiceButton.gameObject.SetActive(true);
 
         // The wait is longer than the 0.25 s tweens, so dice have reached their holder slots
-        // before they are marked as sitting on a slot.
+        // before they are marked as sitting on a slot. Special dice and tutorial frames in the
+        // holder are left as they are.
         yield return new WaitForSeconds(0.35f);
 
         foreach (GameObject slot in diceHolder.GetComponent<DiceHolder>().holderSlots)
         {
-            if (slot.activeInHierarchy && slot.transform.childCount != 0)
+            if (slot.activeInHierarchy && slot.transform.childCount != 0 && slot.transform.GetChild(0).GetComponent<Dice>() != null)
             {
                 slot.transform.GetChild(0).GetComponent<Dice>().isDiceUsed = true;
                 slot.transform.GetChild(0).GetComponent<Dice>().isOnDiceSlot = true;

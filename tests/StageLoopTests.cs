@@ -546,6 +546,43 @@ public class StageLoopTests : Play
         Assert.False(keeper.isFolded);
     }
 
+    [Fact]
+    public void SpecialDiceLeftAtEndTurnWaitInTheHolderAndTheNextTurnStarts()
+    {
+        Boot();
+        Save.instance.PlayerPrefs.SetInt("TutorialToggle", 0);
+        Do("key LeftAlt T");
+        EnterWithJack();
+        // Every die rolls special, as one in ten does while the Suit Keeper's suit slots are out.
+        Board.specialDiceProbabilityList = new List<int> { 1 };
+        Do("click RollButton", "wait 2");
+
+        Do("click EndTurnButton", "wait 4");
+
+        List<GameObject> held = Board.diceHolder.transform.Cast<Transform>().Where(s => s.childCount > 0).Select(s => s.GetChild(0).gameObject).ToList();
+        Assert.Equal(3, held.Count);
+        Assert.All(held, die => Assert.True(die.GetComponent<SpecialDice>().isDiceUsed));
+        Assert.Equal(GameState.PlayerTurn, GameManager.Instance.state);
+        Do("click RollButton", "wait 2");
+        Assert.Equal(5, Board.diceSlots.Count(slot => slot.childCount > 0));
+    }
+
+    [Fact]
+    public void SpaceEndsTheTurnWhileTheHolderTutorialFramesAnEmptiedHolderSlot()
+    {
+        Boot();
+        EnterWithJack();
+        Do("click OK", "click RollButton", "wait 2", "click OK", "click EndTurnButton", "wait 4", "click RollButton", "wait 2");
+        Assert.Equal(3, GameObject.FindGameObjectsWithTag("TutorialDiceSlotFrame").Count(f => f.transform.parent.CompareTag("HolderSlot")));
+        (GameObject die, GameObject slot) = HeldDice().SelectMany(d => MonsterSlots().Select(s => (d, s))).First(p => Accepts(p.s.name, Face(p.d)));
+        Do("drag " + Path(die) + " " + Path(slot), "wait 2");
+
+        List<GameState> states = Record(() => Do("key Space", "wait 4"));
+
+        Assert.Equal(new[] { GameState.EnemyTurn, GameState.PlayerTurn }, states);
+        Assert.NotNull(Start.Find("RollButton"));
+    }
+
     // ---- helpers ----
 
     /// <summary>

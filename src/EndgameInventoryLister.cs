@@ -22,11 +22,10 @@ public class EndgameInventoryLister : MonoBehaviour
             GameAudioManager.instance.Play("Victory");
 
             List<Trinket> trinketsDroped = new List<Trinket>();
-            for (int i = 0; i < boardManager.amountOfTrinketsToUnlock; i++)
+            for (int i = 0; transform.parent.parent.name.StartsWith("Trinkets") && i < boardManager.amountOfTrinketsToUnlock; i++)
             {
-                // Trinkets are rolled for every lister on the victory screen, before the list-name
-                // check, so each instance calls DropTrinket; the hero card must be the first child
-                // of heroCardSlot.
+                // Trinkets are rolled only by the lister under "Trinkets...", which shows them; the
+                // hero card must be the first child of heroCardSlot.
                 trinketsDroped.Add(boardManager.GetComponent<TrinketUnlockManager>().DropTrinket(boardManager.heroCardSlot.GetChild(0).GetComponent<HeroCardInfo>().tier));
             }
 

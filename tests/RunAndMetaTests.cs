@@ -337,6 +337,8 @@ public class RunAndMetaTests : Play
         Assert.Equal(0, Board.trinketSlotsParentTransform.GetChild(0).GetComponent<TrinketInfo>().trinketId);
 
         Do("key Escape", "click BackButton", "wait 1");
+        // Under this seed a second draw at the victory would pick the other tier-1 trinket.
+        UnityEngine.Random.Seed(2);
         WinTheShortRun();
         Do("click MenuButton", "wait 1", "click Jack", "wait 1", "click TrinketSlots/Trinket(Clone)", "wait 0.1");
 

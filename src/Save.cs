@@ -52,8 +52,9 @@ public class Save : MonoBehaviour
     public void SaveAll()
     {
         PlayerPrefs.Save();
-        // Scene 0 has no board objects to read a run from, so the run is not saved there.
-        if (SceneManager.GetActiveScene().buildIndex != 0)
+        // Scene 0 has no board objects to read a run from, and at stage 0 no run has begun, so the
+        // run is not saved then.
+        if (SceneManager.GetActiveScene().buildIndex != 0 && GameObject.Find("Board").GetComponent<RunInfoParser>().currentStage != 0)
         {
             Game.Save();
         }

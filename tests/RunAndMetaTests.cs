@@ -256,8 +256,9 @@ public class RunAndMetaTests : Play
     public void ATrinketPickedBeforeTheRunIsCarriedInAndUsedAtEnter()
     {
         Boot();
-        // A victory of an earlier session dropped the Creature Head.
+        // A victory of an earlier session dropped the Creature Head; that session was quit on the hero list.
         Save.instance.PlayerPrefs.SetInt("didDropCreatureHead", 1);
+        Do("quit");
         Boot();
         Do("click Jack", "wait 1", "click TrinketSlots/Trinket(Clone)", "wait 0.1");
         Assert.Contains("TrinketRemove(Clone)", Do("show TrinketSelectionPanel"));

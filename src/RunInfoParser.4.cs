@@ -365,7 +365,11 @@ public partial class RunInfoParser : MonoBehaviour
                 ExecuteEnemyStageStartProcedure();
             }
 
-            GameManager.Instance.UpdateGameState(GameState.PlayerTurn);
+            // A hero slain by the Dungeon Master's arrival stays defeated.
+            if (GameManager.Instance.state != GameState.Defeat)
+            {
+                GameManager.Instance.UpdateGameState(GameState.PlayerTurn);
+            }
         }
 
         else if (selectedUpgradeCards.Count != 0)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -162,18 +163,7 @@ public class StageLoopTests : Play
     public void RollingSevenTimesInAStageSummonsTheDungeonMaster()
     {
         Enter();
-        // The weakest monster is left standing; folding the others keeps the hero alive for six enemy turns.
-        MonsterCardInfo kept = Monsters().OrderBy(m => m.damage).First();
-        for (int roll = 1; roll < 7; roll++)
-        {
-            Do("click RollButton", "wait 2");
-            foreach (MonsterCardInfo monster in Monsters().Where(m => m != kept && !m.isFolded))
-            {
-                Feed(monster.transform.GetChild(2));
-            }
-            Assert.Equal(roll >= 5, Start.Find("TurnMeter") != null);
-            Do("wait 1", "click EndTurnButton", "wait 4");
-        }
+        MonsterCardInfo kept = PlaySixTurnsKeepingTheWeakestMonster();
         Assert.False(kept.isFolded);
         Assert.DoesNotContain(Monsters(), m => m.cardId == 2031);
         int hp = Board.heroCardSlot.GetChild(0).GetComponent<HeroCardInfo>().hp;
@@ -184,6 +174,25 @@ public class StageLoopTests : Play
         Assert.Contains("\"Dungeon Master\"", Do("show MonsterCardSlots"));
         Assert.True(Board.isDungeonMasterSummoned);
         Assert.Equal(hp - 1, Board.heroCardSlot.GetChild(0).GetComponent<HeroCardInfo>().hp);
+    }
+
+    [Fact]
+    public void AHeroSlainByTheDungeonMastersArrivalStaysDefeatedAndTheRunIsDiscarded()
+    {
+        Enter();
+        PlaySixTurnsKeepingTheWeakestMonster();
+        HeroCardInfo hero = Board.heroCardSlot.GetChild(0).GetComponent<HeroCardInfo>();
+        // The fight has worn the hero down to 1 HP.
+        hero.hpSlot.GetComponent<DiceSlot>().DamagePlayer(hero.hp - 1);
+        Do("wait 1");
+
+        Do("click RollButton", "wait 3");
+
+        Assert.Equal(0, hero.hp);
+        Assert.Equal(GameState.Defeat, GameManager.Instance.state);
+        Assert.NotNull(Start.Find("Defeat"));
+        Do("quit");
+        Assert.False(File.Exists(System.IO.Path.Combine(folder, "Game.json")));
     }
 
     [Fact]
@@ -594,6 +603,26 @@ public class StageLoopTests : Play
         Boot();
         Save.instance.PlayerPrefs.SetInt("TutorialToggle", 0);
         EnterWithJack();
+    }
+
+    /// <summary>
+    /// Plays six turns of the first stage: the weakest monster (returned) is left standing, folding
+    /// the others keeps the hero alive. The turn meter shows from the fifth roll; the next roll summons the Dungeon Master.
+    /// </summary>
+    MonsterCardInfo PlaySixTurnsKeepingTheWeakestMonster()
+    {
+        MonsterCardInfo kept = Monsters().OrderBy(m => m.damage).First();
+        for (int roll = 1; roll < 7; roll++)
+        {
+            Do("click RollButton", "wait 2");
+            foreach (MonsterCardInfo monster in Monsters().Where(m => m != kept && !m.isFolded))
+            {
+                Feed(monster.transform.GetChild(2));
+            }
+            Assert.Equal(roll >= 5, Start.Find("TurnMeter") != null);
+            Do("wait 1", "click EndTurnButton", "wait 4");
+        }
+        return kept;
     }
 
     /// <summary>Rolls, folds every monster with the Shift+P cheat and ends the turn: the next stage is dealt.</summary>

@@ -225,7 +225,8 @@ public static partial class Scenes
 
     /// <summary>
     /// An end panel named "Victory" or "Defeat": child 2 the difficulty label; the trinket and
-    /// inventory listers sit three levels down, under "TrinketsList" and "InventoryList".
+    /// inventory listers sit three levels down, under "TrinketsList" and "InventoryList". Victory
+    /// returns to the menu through its MenuButton, Defeat through its RetryButton.
     /// </summary>
     static GameObject Endgame(Transform parent, string name, BoardManager board)
     {
@@ -245,11 +246,14 @@ public static partial class Scenes
             EndgameUnlockedHeroesLister heroes = Make("UnlockedHeroes", panel.transform, typeof(EndgameUnlockedHeroesLister)).Get<EndgameUnlockedHeroesLister>();
             Set(heroes, "boardManager", board);
             Set(heroes, "endgameUnlockedHeroPrefab", endgameHeroPrefab);
+            Button menu = Button("MenuButton", panel.transform, null, null, -150, -350, "Menu");
+            Wire(menu, menu.gameObject.Add<GoToMenuButton>(), "GoToMenuButtonOnClick");
         }
-        Button menu = Button("MenuButton", panel.transform, null, null, -150, -350, "Menu");
-        Wire(menu, menu.gameObject.Add<GoToMenuButton>(), "GoToMenuButtonOnClick");
-        Button retry = Button("RetryButton", panel.transform, null, null, 150, -350, "Retry");
-        Wire(retry, retry.gameObject.Add<RetryButton>(), "RetryButtonOnClick");
+        else
+        {
+            Button retry = Button("RetryButton", panel.transform, null, null, 150, -350, "Retry");
+            Wire(retry, retry.gameObject.Add<RetryButton>(), "RetryButtonOnClick");
+        }
         return panel;
     }
 

@@ -110,6 +110,7 @@ public class RunAndMetaTests : Play
         string defeat = Do("show Defeat");
         Assert.Contains("Difficulty \"Normal Difficulty\"", defeat);
         Assert.Contains("RetryButton [button]", defeat);
+        Assert.DoesNotContain("MenuButton", defeat);
         Assert.False(File.Exists(RunFile));
 
         Do("quit");
@@ -142,6 +143,7 @@ public class RunAndMetaTests : Play
             string victory = Do("show Victory");
             Assert.Contains("<QueenArt>", victory);
             Assert.Contains("<KingArt>", victory);
+            Assert.DoesNotContain("RetryButton", victory);
             // One of the two tier-1 trinkets drops for the tier-1 hero.
             string dropped = new[] { "CreatureHead", "CosmicPetal" }.Single(t => Save.instance.PlayerPrefs.GetInt("didDrop" + t, 0) == 1);
             Assert.Contains("<" + dropped + "Icon>", victory);

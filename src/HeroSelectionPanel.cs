@@ -229,6 +229,21 @@ public class HeroSelectionPanel : MonoBehaviour
         });
         boardManager.heroSelectionPanelBackButton.SetActive(false);
 
+        // The run entered sets the difficulty that the victory's Menu button records, told by its
+        // stage count as on the end screens: 29 easy, 30 normal, 31 hard.
+        if (runInfoParser.run.StageList.Count == 29)
+        {
+            Save.instance.PlayerPrefs.SetString("difficultySetting", "Easy");
+        }
+        else if (runInfoParser.run.StageList.Count == 30)
+        {
+            Save.instance.PlayerPrefs.SetString("difficultySetting", "Normal");
+        }
+        else if (runInfoParser.run.StageList.Count == 31)
+        {
+            Save.instance.PlayerPrefs.SetString("difficultySetting", "Hard");
+        }
+
         // The entry line is added to the dungeon log before the panel dissolves.
         GameObject message = Instantiate(GameObject.Find("Board").GetComponent<BoardManager>().logMessagePrefab, GameObject.Find("Board").GetComponent<BoardManager>().dungeonLogContent);
         message.GetComponent<TMP_Text>().text = "> You have entered the dungeon.";

@@ -62,6 +62,20 @@ public class RunAndMetaTests : Play
         Do("click RollButton", "wait 2", "key LeftShift P", "wait 2", "click EndTurnButton", "wait 6");
     }
 
+    /// <summary>
+    /// Enters with Jack (after the given picks), quits, resumes at the run's last stage as a session that
+    /// had reached it would, and wins it with the cheat.
+    /// </summary>
+    void WinTheLastStage(params string[] picks)
+    {
+        Do(new[] { "click Jack", "wait 1" }.Concat(picks).Concat(new[] { "click EnterButton", "wait 5" }).ToArray());
+        int last = Parser.run.StageList.Count - 1;
+        Do("quit");
+        File.WriteAllText(RunFile, File.ReadAllText(RunFile).Replace("\"currentStage\":1,", "\"currentStage\":" + last + ","));
+        Boot();
+        Do("wait 5", "click RollButton", "wait 2", "key LeftShift P", "wait 3", "click EndTurnButton", "wait 8");
+    }
+
     [Fact]
     public void QuittingSavesTheRunAndBootingAgainResumesIt()
     {
@@ -159,6 +173,29 @@ public class RunAndMetaTests : Play
         {
             Environment.SetEnvironmentVariable("DISCORD_WEBHOOK_URL", null);
         }
+    }
+
+    [Fact]
+    public void WinningANormalRunUnlocksTheHardDifficultyWhoseWinEarnsTheHardAchievement()
+    {
+        SteamUserStats.ResetAllStats(true);
+        Boot();
+        Save.instance.PlayerPrefs.SetInt("TutorialToggle", 0);
+        Do("click Jack", "wait 1");
+        Assert.False(Start.Find("Difficulty/Hard").GetComponent<Button>().interactable);
+        Do("click BackButton", "wait 1");
+
+        WinTheLastStage();
+        Do("click MenuButton", "wait 1", "click Jack", "wait 1");
+
+        Assert.Equal(1, Save.instance.PlayerPrefs.GetInt("didCompleteInNormalModeWithJack", 0));
+        Assert.True(Start.Find("Difficulty/Hard").GetComponent<Button>().interactable);
+        Do("click BackButton", "wait 1");
+        WinTheLastStage("click Hard");
+        Assert.Contains("Difficulty \"Hard Difficulty\"", Do("show Victory"));
+        Do("click MenuButton", "wait 1");
+        Assert.Equal(1, Save.instance.PlayerPrefs.GetInt("didCompleteInHardModeWithJack", 0));
+        Assert.Contains("HardJack", SteamUserStats.achievements);
     }
 
     [Fact]

@@ -59,7 +59,21 @@ public class RunAndMetaTests : Play
     {
         Parser.ChangeRunId(4008);
         EnterWithJack();
-        Do("click OK", "wait 0.5", "click RollButton", "wait 2", "click OK", "key LeftShift P", "wait 2", "click EndTurnButton", "wait 6");
+        Do("click OK", "wait 0.5", "click RollButton", "wait 2", "click OK", "key LeftShift P", "wait 2", "click OK", "wait 0.5", "click EndTurnButton", "wait 6");
+    }
+
+    /// <summary>
+    /// Enters with Jack (after the given picks), quits, resumes at the run's last stage as a session that
+    /// had reached it would, and wins it with the cheat.
+    /// </summary>
+    void WinTheLastStage(params string[] picks)
+    {
+        Do(new[] { "click Jack", "wait 1" }.Concat(picks).Concat(new[] { "click EnterButton", "wait 5" }).ToArray());
+        int last = Parser.run.StageList.Count - 1;
+        Do("quit");
+        File.WriteAllText(RunFile, File.ReadAllText(RunFile).Replace("\"currentStage\":1,", "\"currentStage\":" + last + ","));
+        Boot();
+        Do("wait 5", "click RollButton", "wait 2", "key LeftShift P", "wait 3", "click EndTurnButton", "wait 8");
     }
 
     [Fact]
@@ -110,6 +124,7 @@ public class RunAndMetaTests : Play
         string defeat = Do("show Defeat");
         Assert.Contains("Difficulty \"Normal Difficulty\"", defeat);
         Assert.Contains("RetryButton [button]", defeat);
+        Assert.DoesNotContain("MenuButton", defeat);
         Assert.False(File.Exists(RunFile));
 
         Do("quit");
@@ -142,6 +157,7 @@ public class RunAndMetaTests : Play
             string victory = Do("show Victory");
             Assert.Contains("<QueenArt>", victory);
             Assert.Contains("<KingArt>", victory);
+            Assert.DoesNotContain("RetryButton", victory);
             // One of the two tier-1 trinkets drops for the tier-1 hero.
             string dropped = new[] { "CreatureHead", "CosmicPetal" }.Single(t => Save.instance.PlayerPrefs.GetInt("didDrop" + t, 0) == 1);
             Assert.Contains("<" + dropped + "Icon>", victory);
@@ -157,6 +173,29 @@ public class RunAndMetaTests : Play
         {
             Environment.SetEnvironmentVariable("DISCORD_WEBHOOK_URL", null);
         }
+    }
+
+    [Fact]
+    public void WinningANormalRunUnlocksTheHardDifficultyWhoseWinEarnsTheHardAchievement()
+    {
+        SteamUserStats.ResetAllStats(true);
+        Boot();
+        Save.instance.PlayerPrefs.SetInt("TutorialToggle", 0);
+        Do("click Jack", "wait 1");
+        Assert.False(Start.Find("Difficulty/Hard").GetComponent<Button>().interactable);
+        Do("click BackButton", "wait 1");
+
+        WinTheLastStage();
+        Do("click MenuButton", "wait 1", "click Jack", "wait 1");
+
+        Assert.Equal(1, Save.instance.PlayerPrefs.GetInt("didCompleteInNormalModeWithJack", 0));
+        Assert.True(Start.Find("Difficulty/Hard").GetComponent<Button>().interactable);
+        Do("click BackButton", "wait 1");
+        WinTheLastStage("click Hard");
+        Assert.Contains("Difficulty \"Hard Difficulty\"", Do("show Victory"));
+        Do("click MenuButton", "wait 1");
+        Assert.Equal(1, Save.instance.PlayerPrefs.GetInt("didCompleteInHardModeWithJack", 0));
+        Assert.Contains("HardJack", SteamUserStats.achievements);
     }
 
     [Fact]
@@ -282,8 +321,9 @@ public class RunAndMetaTests : Play
     public void ATrinketPickedBeforeTheRunIsCarriedInAndUsedAtEnter()
     {
         Boot();
-        // A victory of an earlier session dropped the Creature Head.
+        // A victory of an earlier session dropped the Creature Head; that session was quit on the hero list.
         Save.instance.PlayerPrefs.SetInt("didDropCreatureHead", 1);
+        Do("quit");
         Boot();
         Do("click Jack", "wait 1", "click TrinketSlots/Trinket(Clone)", "wait 0.1");
         Assert.Contains("TrinketRemove(Clone)", Do("show TrinketSelectionPanel"));
@@ -363,6 +403,8 @@ public class RunAndMetaTests : Play
         Assert.Equal(0, Board.trinketSlotsParentTransform.GetChild(0).GetComponent<TrinketInfo>().trinketId);
 
         Do("key Escape", "click BackButton", "wait 1");
+        // Under this seed a second draw at the victory would pick the other tier-1 trinket.
+        UnityEngine.Random.Seed(5);
         WinTheShortRun();
         Do("click MenuButton", "wait 1", "click Jack", "wait 1", "click TrinketSlots/Trinket(Clone)", "wait 0.1");
 

@@ -37,6 +37,11 @@ public class StartTests : Play
         Assert.StartsWith("Würfeln (", Board.rollDiceButton.transform.GetChild(0).GetComponent<TMP_Text>().text);
         // A text the table lacks stays English.
         Assert.Equal("No such text", LocalizationManager.instance.Translate("No such text"));
+        // The content's names and texts where the data has no German: the English text stands in.
+        Assert.Contains("HeroName \"Jack\"", Do("show Content"));
+        EnterWithJack();
+        Assert.Contains("Message \"", Do("show Tutorial(Clone)"));
+        Assert.All(GameObject.FindGameObjectsWithTag("MonsterCard"), card => Assert.NotEmpty(card.GetComponent<MonsterCardInfo>().monsterNameText.text));
     }
 
     [Fact]

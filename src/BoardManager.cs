@@ -373,17 +373,15 @@ public partial class BoardManager : MonoBehaviour
 
             #region Disable End Turn Button if Monster or Boss is Folding
 
-            // This check runs every frame and sets endTurnButton.interactable back to true
-            // whenever nothing is folding. That overrides the false that
-            // GameManagerOnGameStateChanged sets outside PlayerTurn, but the Space shortcut still
-            // checks that the button is active in the hierarchy.
+            // This check runs every frame: End Turn is interactable whenever nothing is folding
+            // during the player's turn, as GameManagerOnGameStateChanged sets it.
             if (GameObject.FindGameObjectsWithTag("MonsterCard").Any(monster => monster.GetComponent<MonsterCardInfo>().isGettingFolded) || GameObject.FindGameObjectsWithTag("BossCard").Any(boss => boss.GetComponent<BossCardInfo>().isGettingFolded))
             {
                 endTurnButton.interactable = false;
             }
             else
             {
-                endTurnButton.interactable = true;
+                endTurnButton.interactable = GameManager.Instance.state == GameState.PlayerTurn;
             }
             #endregion
         }

@@ -43,7 +43,7 @@ public class DiceHolder : MonoBehaviour
         {
             LeanTween.alphaCanvas(gameObject.GetComponent<CanvasGroup>(), 1f, 0.25f);
 
-            foreach (var slot in holderSlots.Where(slot => slot.transform.childCount != 0))
+            foreach (var slot in holderSlots.Where(slot => slot.transform.childCount != 0 && slot.transform.GetChild(0).GetComponent<Draggable>() != null))
             {
                 // Dragging is re-enabled only after the fade finishes, so a die cannot be grabbed
                 // while still semi-transparent.
@@ -54,11 +54,12 @@ public class DiceHolder : MonoBehaviour
         }
         else
         {
-            // Each tween reads GetChild(0) again on completion, so a die moved out during the 0.25
-            // s fade would throw.
+            // Only slots whose first child is a die (not a tutorial frame) are faded. Each tween
+            // reads GetChild(0) again on completion, so a die moved out during the 0.25 s fade
+            // would throw.
             LeanTween.alphaCanvas(gameObject.GetComponent<CanvasGroup>(), 0.75f, 0.25f);
 
-            foreach (var slot in holderSlots.Where(slot => slot.transform.childCount != 0))
+            foreach (var slot in holderSlots.Where(slot => slot.transform.childCount != 0 && slot.transform.GetChild(0).GetComponent<Draggable>() != null))
             {
                 LeanTween.alphaCanvas(slot.transform.GetChild(0).GetComponent<CanvasGroup>(), 0.75f, 0.25f).setOnComplete(() => {
                     slot.transform.GetChild(0).GetComponent<Draggable>().enabled = false;

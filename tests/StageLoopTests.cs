@@ -201,6 +201,7 @@ public class StageLoopTests : Play
         Do("click RollButton", "wait 3");
 
         Assert.Equal(0, hero.hp);
+        Do("key Space", "click EndTurnButton", "wait 4");
         Assert.Equal(GameState.Defeat, GameManager.Instance.state);
         Assert.NotNull(Start.Find("Defeat"));
         Do("quit");
@@ -586,6 +587,25 @@ public class StageLoopTests : Play
         Assert.Equal(GameState.PlayerTurn, GameManager.Instance.state);
         Do("click RollButton", "wait 2");
         Assert.Equal(5, Board.diceSlots.Count(slot => slot.childCount > 0));
+    }
+
+    [Fact]
+    public void SpaceEndsTheTurnWhileTheHolderTutorialFramesAnEmptyHolderSlot()
+    {
+        Boot();
+        EnterWithJack();
+        Do("click OK", "wait 0.5", "click RollButton", "wait 2", "click OK", "wait 0.5");
+        // Dice used on the D6 Set leave holder slots empty at End Turn.
+        foreach (GameObject die in TrayDice())
+        {
+            Do("drag " + Path(die) + " D6Set/Exact" + Face(die), "wait 0.5", "click OK", "wait 0.5");
+        }
+        Do("wait 1", "click EndTurnButton", "wait 4", "click OK", "wait 0.5", "key Space", "wait 2");
+        Assert.Contains(Board.diceHolder.transform.Cast<Transform>(), slot => slot.childCount > 0 && slot.GetChild(0).CompareTag("TutorialDiceSlotFrame"));
+
+        List<GameState> states = Record(() => Do("key Space", "wait 4"));
+
+        Assert.Equal(new[] { GameState.EnemyTurn, GameState.PlayerTurn }, states);
     }
 
     // ---- helpers ----

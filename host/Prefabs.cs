@@ -166,7 +166,7 @@ public static partial class Scenes
         A("higherSprites", Sprites("Higher", 1, 6));
         A("lowerSprites", Sprites("Lower", 1, 6));
         A("totalSprites", Sprites("Total", 0, 60));
-        A("healthSprites", Sprites("Health", 0, 60));
+        A("healthSprites", Sprites("Health", 0, 149));
         A("damageSprites", Sprites("Damage", 0, 30));
         A("shieldSprites", Sprites("Shield", 0, 30));
         A("priceSprites", Sprites("Price", 0, 20));

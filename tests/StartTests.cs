@@ -84,4 +84,18 @@ public class StartTests : Play
         Assert.Equal(0, Board.heroCardSlot.childCount);
         Assert.Contains("\"Queen\"", Do("show Content"));
     }
+
+    [Fact]
+    public void AHeroHealedUpToTheCapShowsItsHealth()
+    {
+        Boot();
+        EnterWithJack();
+        HeroCardInfo hero = Board.heroCardSlot.GetChild(0).GetComponent<HeroCardInfo>();
+        hero.hp = 145;
+
+        hero.hpSlot.GetComponent<DiceSlot>().HealPlayer(8);
+
+        Assert.Contains("PlayerHP <Health149>", Do("wait 1", "show HeroCardSlot"));
+        Assert.Equal(149, hero.hp);
+    }
 }

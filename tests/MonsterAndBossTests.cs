@@ -58,6 +58,16 @@ public class MonsterAndBossTests : Play
         Do("wait 4");
     }
 
+    [Fact]
+    public void EveryCompanionHasTheRabbitThatTheInsaneRabithSpawnsForIt()
+    {
+        Boot();
+        RunInfoParser parser = Board.GetComponent<RunInfoParser>();
+
+        // Folding the Insane Rabith (2092) spawns the monster of the companion's id minus 3927 (6001 -> 2074).
+        Assert.All(parser.companions.companions, companion => Assert.NotNull(parser.monsters.GetMonsterCardById(companion.CardId - 3927)));
+    }
+
     static System.Collections.Generic.List<MonsterCardInfo> Monsters()
     {
         return GameObject.FindGameObjectsWithTag("MonsterCard").Select(m => m.GetComponent<MonsterCardInfo>()).Where(m => m.transform.parent.name != "Stack").ToList();

@@ -18,14 +18,7 @@ namespace TMPro
         public int value
         {
             get { return current; }
-            set
-            {
-                if (current != value)
-                {
-                    current = value;
-                    onValueChanged.Invoke();
-                }
-            }
+            set { onValueChanged.Change(ref current, value); }
         }
     }
 }

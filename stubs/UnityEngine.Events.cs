@@ -36,6 +36,16 @@ namespace UnityEngine.Events
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
+        /// <summary>A control's value setter: stores the new value and raises the event when it differs.</summary>
+        internal void Change<T>(ref T current, T value)
+        {
+            if (!EqualityComparer<T>.Default.Equals(current, value))
+            {
+                current = value;
+                Invoke();
+            }
+        }
+
         internal void Invoke()
         {
             foreach (PersistentCall call in persistentCalls.ToArray())

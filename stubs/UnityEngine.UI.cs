@@ -59,14 +59,7 @@ namespace UnityEngine.UI
         public float value
         {
             get { return current; }
-            set
-            {
-                if (current != value)
-                {
-                    current = value;
-                    onValueChanged.Invoke();
-                }
-            }
+            set { onValueChanged.Change(ref current, value); }
         }
     }
 
@@ -79,14 +72,7 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return current; }
-            set
-            {
-                if (current != value)
-                {
-                    current = value;
-                    onValueChanged.Invoke();
-                }
-            }
+            set { onValueChanged.Change(ref current, value); }
         }
     }
 

@@ -73,7 +73,7 @@ public static partial class Scenes
         endgameItemPrefab = Entry("EndgameItem", typeof(UIShiny));
         endgameTrinketPrefab = Entry("EndgameTrinket");
         endgameHeroPrefab = Entry("EndgameHero");
-        slashVfx = Enumerable.Range(0, 4).Select(i => Prefab("Slash" + i)).ToList();
+        slashVfx = Enumerable.Range(0, 6).Select(i => Prefab("Slash" + i)).ToList();
         BoardAssets();
         foreach (Component c in prefabs.SelectMany(Tree))
         {

@@ -1424,7 +1424,7 @@ public class ItemInfo : MonoBehaviour, IPointerClickHandler, IPointerEnterHandle
             // The kit never removes itself. Because Destroy is deferred, the removed object's
             // ItemInfo can still be read for the log line in the same frame. The 5 gold is paid
             // only if something was removed.
-            List<GameObject> itemInventoryOrdered = boardManager.itemsInInventory.Where(item => item.GetComponent<ItemInfo>().itemName != "Alchemy Starter Kit").ToList();
+            List<GameObject> itemInventoryOrdered = boardManager.itemsInInventory.Where(item => item.GetComponent<ItemInfo>().item.Name != "Alchemy Starter Kit").ToList();
             if(itemInventoryOrdered.Count != 0)
             {
                 var randomIndex = UnityEngine.Random.Range(0, itemInventoryOrdered.Count);

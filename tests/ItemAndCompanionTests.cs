@@ -33,6 +33,17 @@ public class ItemAndCompanionTests : Play
     }
 
     [Fact]
+    public void TheAlchemyStarterKitBoughtIntoAnEmptyInventoryStaysAndPaysNothing()
+    {
+        EnterWithCreatureHead(4023);
+
+        Do("click Alchemy Starter Kit", "wait 3");
+
+        Assert.Equal(1, Board.goldAmount);
+        Assert.Equal("Alchemy Starter Kit", Board.itemsInInventory.Single().GetComponent<ItemInfo>().itemName);
+    }
+
+    [Fact]
     public void TheTreasurersSkillGivesAGoldCoinOnceItsSlotIsDone()
     {
         EnterWithCreatureHead(4021);

@@ -49,6 +49,19 @@ public class MonsterAndBossTests : Play
         Assert.Equal(other + 1, Monsters().Last().damage);
     }
 
+    [Fact]
+    public void ADieDroppedOnABossSlotMeetsItAndCanBeUndone()
+    {
+        Enter(4011);
+        Do("click RollButton", "wait 2");
+        int value = Enumerable.Range(1, 6).First(v => Start.Find("RollTray/Dice" + v + "(Clone)") != null);
+
+        Do("drag RollTray/Dice" + value + "(Clone) MonsterCardSlot2/Total12", "wait 2");
+
+        Assert.NotNull(Start.Find("MonsterCardSlot2/Total" + (12 - value)));
+        Assert.Equal("UndoButton [button]", Do("show UndoButton").Split('\n')[0].Trim());
+    }
+
     void Enter(int runId)
     {
         Boot();

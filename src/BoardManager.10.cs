@@ -42,6 +42,8 @@ public partial class BoardManager : MonoBehaviour
                 {
                     int randomNumber = numericalDiceProbabilityList[UnityEngine.Random.Range(0, numericalDiceProbabilityList.Count)];
                     if (heroCardSlot.GetChild(0).GetComponent<HeroCardInfo>().includesShield && randomNumber == 1) { randomNumber = 4; }
+                    if ((activeMonsters.Count != 0) && (activeMonsters[activeMonsters.Count - 1].GetComponent<MonsterCardInfo>().cardId == 2080)) { randomNumber = 0; }
+                    if ((randomNumber >= 1) && (randomNumber <= 4) && (activeMonsters.Count != 0)) { foreach (GameObject monster in activeMonsters.Where(monster => monster.GetComponent<MonsterCardInfo>().cardId == 2047).ToList()) { monster.GetComponent<MonsterCardInfo>().damageSlot.GetComponent<DiceSlot>().IncreaseEnemyDamage(1); } }
 
                     if (randomNumber == 0)
                     {

@@ -984,7 +984,7 @@ public partial class BoardManager : MonoBehaviour
         }
 
         // On the roll just before a Dice Charm roll, the label previews the charm bonus. The early
-        // return skips resetting canDoubleRoll.
+        // return still resets canDoubleRoll first.
         if (totalRollCount % 4 == 3)
         {
             if (itemsInInventory.Any(item => item.GetComponent<ItemInfo>().itemName == "Dice Charm"))
@@ -992,6 +992,8 @@ public partial class BoardManager : MonoBehaviour
                 var diceCharm = itemsInInventory.Where(item => item.GetComponent<ItemInfo>().itemName == "Dice Charm").FirstOrDefault();
 
                 rollDiceButton.transform.GetChild(0).GetComponent<TMP_Text>().text = "Roll (" + (rollAmount + diceCharm.GetComponent<ItemInfo>().itemAmount).ToString() + ")";
+
+                canDoubleRoll = false;
 
                 return;
             }

@@ -39,8 +39,8 @@ public partial class BoardManager : MonoBehaviour
         unusedSpecialDice = GameObject.FindGameObjectsWithTag("SpecialDice").Where(dice => dice.GetComponent<SpecialDice>().isDiceUsed == false).ToList();
 
         // Dice still lying on the board are added whether or not they count as used. A dice that
-        // is unused and on the board is added twice and dissolved twice.
-        foreach (GameObject dice in GameObject.FindGameObjectsWithTag("Dice").Where(dice => dice.transform.parent.name == "Board"))
+        // is already in the list is not added again.
+        foreach (GameObject dice in GameObject.FindGameObjectsWithTag("Dice").Where(dice => dice.transform.parent.name == "Board" && !unusedDice.Contains(dice)))
         {
             unusedDice.Add(dice);
         }
@@ -294,8 +294,8 @@ public partial class BoardManager : MonoBehaviour
             foreach (GameObject monster in activeMonsters.Where(monster => monster.GetComponent<MonsterCardInfo>().isFirstAttacker == true && monster.GetComponent<MonsterCardInfo>().cardId != 2031))
             {
                 List<GameObject> unconditionedSlots = monster.GetComponent<MonsterCardInfo>().diceSlotsWithSiblings.Where(slot => slot.GetComponent<DiceSlot>().isConditionMet == false).ToList();
-                // If every slot is already met, the list is empty and Random.Range(0, 0) returns
-                // 0, so indexing the empty list throws.
+                // If every slot is already met, the list is empty and the monster is skipped.
+                if (unconditionedSlots.Count == 0) continue;
                 GameObject slot = unconditionedSlots[UnityEngine.Random.Range(0, unconditionedSlots.Count)];
                 slot.GetComponent<DiceSlot>().ExecuteConditionMetProcedure(0f);
             }
@@ -377,17 +377,17 @@ public partial class BoardManager : MonoBehaviour
                     if (random == 1)
                     {
                         // The square to the right is the next sibling of this card's square. On
-                        // the last square GetChild is out of range and throws.
-                        Transform rightSquare = monster.transform.parent.parent.GetChild(monster.transform.parent.GetSiblingIndex() + 1);
+                        // the last square there is no square to the right.
+                        Transform rightSquare = monster.transform.parent.GetSiblingIndex() + 1 < monster.transform.parent.parent.childCount ? monster.transform.parent.parent.GetChild(monster.transform.parent.GetSiblingIndex() + 1) : null;
 
-                        if (rightSquare.childCount > 0)
+                        if (rightSquare != null && rightSquare.childCount > 0 && rightSquare.GetChild(0).GetComponent<MonsterCardInfo>() != null)
                         {
                             // A square with no burning gets 2 rounds; a square already burning
                             // gets 1, passed through UpdateMonsterState.
                             if (!rightSquare.GetChild(0).GetComponent<MonsterCardInfo>().monsterStates.ContainsKey(MonsterState.Burning))
                             {
-                                // This assumes the card on the right square is a monster. A boss
-                                // there gives a null MonsterCardInfo.
+                                // Only a monster on the right square catches fire here; other
+                                // cards are skipped above.
                                 rightSquare.GetChild(0).GetComponent<MonsterCardInfo>().UpdateMonsterState(MonsterState.Burning, 2);
                             } else
                             {
@@ -453,11 +453,11 @@ public partial class BoardManager : MonoBehaviour
 
                     if (random == 1)
                     {
-                        // Same spread rule for bosses, but here the card on the right is assumed
-                        // to be a boss.
-                        Transform rightSquare = boss.transform.parent.parent.GetChild(boss.transform.parent.GetSiblingIndex() + 1);
+                        // Same spread rule for bosses, but here only a boss on the right
+                        // catches fire.
+                        Transform rightSquare = boss.transform.parent.GetSiblingIndex() + 1 < boss.transform.parent.parent.childCount ? boss.transform.parent.parent.GetChild(boss.transform.parent.GetSiblingIndex() + 1) : null;
 
-                        if (rightSquare.childCount > 0)
+                        if (rightSquare != null && rightSquare.childCount > 0 && rightSquare.GetChild(0).GetComponent<BossCardInfo>() != null)
                         {
                             if (!rightSquare.GetChild(0).GetComponent<BossCardInfo>().bossStates.ContainsKey(BossState.Burning))
                             {

@@ -52,6 +52,8 @@ public partial class BoardManager : MonoBehaviour
 
                 // The int overload excludes the upper bound, so any index from 0 to Count - 1 can
                 // be picked.
+                if (itemPool.Count > 0)
+                {
                 var randomItem = itemPool[Random.Range(0, itemPool.Count)];
 
                 // A new item gets its own inventory object. A repeat of an owned item only raises
@@ -162,6 +164,7 @@ public partial class BoardManager : MonoBehaviour
                     $"> Bounty Poster has granted you the {grantedItemBountyPoster.GetComponent<ItemInfo>().item.Name}.";
                 // UseItem runs in both branches, whether the item is new or a duplicate.
                 grantedItemBountyPoster.GetComponent<ItemInfo>().UseItem();
+                }
             }
 
             // Folded cards are gathered by tag across the whole scene, not only from the board's

@@ -426,7 +426,7 @@ public class CompanionCardInfo : MonoBehaviour, IPointerEnterHandler, IPointerEx
                         isSelected = true;
                         foreach (var slot in runInfoParser.selectionSlots)
                         {
-                            if (slot.GetChild(0) != transform)
+                            if (slot.childCount != 0 && slot.GetChild(0) != transform)
                             {
                                 // The other offered cards, and any companion already in the slot,
                                 // fade out and are destroyed. The selected card replaces them.

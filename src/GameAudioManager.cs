@@ -224,8 +224,8 @@ public class GameAudioManager : MonoBehaviour
         // copy takes the volume that Update last wrote to the template.
         AudioSource s = Instantiate(sfxToPlay);
         s.Play();
-        // The copy is removed after one second, whatever the clip's length.
-        Destroy(s.gameObject, 1);
+        // The copy is removed once its clip has finished, and never sooner than one second.
+        Destroy(s.gameObject, Mathf.Max(1f, s.clip != null ? s.clip.length : 0f));
 
     }
 

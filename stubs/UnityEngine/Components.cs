@@ -17,8 +17,10 @@ namespace UnityEngine
         public static bool pause { get; set; }
     }
 
+    /// <summary>Holds no sound data, so its length is 0 seconds.</summary>
     public class AudioClip : Object
     {
+        public float length { get; }
     }
 
     public class Animator : Behaviour

@@ -594,9 +594,8 @@ public class HeroCardInfo : MonoBehaviour, UnityEngine.EventSystems.IPointerEnte
 
                     foreach (Transform slot in runInfoParser.selectionSlots)
                     {
-                        // GetChild(0) throws on an empty selection slot, since this loop does not
-                        // filter by childCount.
-                        if (slot.GetChild(0) != transform)
+                        // Empty selection slots are skipped before GetChild(0) is read.
+                        if (slot.childCount > 0 && slot.GetChild(0) != transform)
                         {
                             LeanTween.alphaCanvas(slot.GetChild(0).GetComponent<CanvasGroup>(), 0, 0.25f).setOnComplete(() =>
                             {

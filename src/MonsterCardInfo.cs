@@ -1271,14 +1271,18 @@ public class MonsterCardInfo : MonoBehaviour, IPointerClickHandler, IPointerEnte
             }
         }
         isSilenced = false;
+        if (isFolded)
+        {
+            return;
+        }
         LeanTween.rotateY(gameObject, 0f, 0.25f).setOnComplete(() =>
         {
-            // The colliders are turned back on only after the card is face-up, so dice cannot be
-            // dropped on a card that is still turning.
+            // The colliders of open slots are turned back on only after the card is face-up, so
+            // dice cannot be dropped on a card that is still turning.
             GetComponent<Animator>().enabled = true;
             foreach (var diceSlot in diceSlotsWithSiblings)
             {
-                diceSlot.GetComponent<BoxCollider2D>().enabled = true;
+                diceSlot.GetComponent<BoxCollider2D>().enabled = !diceSlot.GetComponent<DiceSlot>().isConditionMet;
             }
         });
     }

@@ -42,10 +42,6 @@ public class Music : MonoBehaviour
 
     void Start()
     {
-        float masterVolume = Save.instance.PlayerPrefs.GetFloat("MasterVolume", 1);
-        float trackVolume = Save.instance.PlayerPrefs.GetFloat("TrackVolume", 0.5f);
-
-
         if (!isMainMenu)
         {
             System.Random r = new System.Random();
@@ -68,7 +64,7 @@ public class Music : MonoBehaviour
         }
 
 
-        source.volume = masterVolume * trackVolume;
+        OnAudioSettingsChanged();
 
 
 
@@ -98,9 +94,6 @@ public class Music : MonoBehaviour
         Debug.Log("Changing Intensity");
         if (value != currentMusicIntensityValue)
         {
-            float masterVolume = Save.instance.PlayerPrefs.GetFloat("MasterVolume", 1);
-            float trackVolume = Save.instance.PlayerPrefs.GetFloat("TrackVolume", 0.5f);
-
             if (TrackId == 0)
             {
                 source.clip = Track2[value];
@@ -111,7 +104,7 @@ public class Music : MonoBehaviour
             }
 
 
-            source.volume = masterVolume * trackVolume;
+            OnAudioSettingsChanged();
 
 
 

@@ -26,15 +26,16 @@ public partial class RunInfoParser : MonoBehaviour
                 if (seerCompanion.GetComponent<CompanionCardInfo>().specialIcon.gameObject.GetComponent<SpecialAbility>().canChooseSlotToComplete)
                 {
                     // create for loop based on the number of dice slots that have to be completed via this special ability
+                    List<GameObject> slotsPickedBySeer = new List<GameObject>();
                     for (int i = 0; i < GetComponent<BoardManager>().numOfSlotsToBeCompletedBySeerNextStage; i++)
                     {
                         // get available dice slots to be completed
                         List<GameObject> availableDiceSlotsForCompletion = GameObject.FindGameObjectsWithTag("DiceSlot").Where(slot =>
                         {
                             // The filter is re-run on every pass of the loop. The completions it
-                            // triggers run later, in the tween callbacks, so a slot picked earlier
-                            // still counts as open here.
-                            if (!slot.GetComponent<DiceSlot>().isConditionMet && slot.GetComponent<Image>().sprite != GetComponent<BoardManager>().lockedSlotSprite)
+                            // triggers run later, in the tween callbacks, so slots picked earlier
+                            // are left out through slotsPickedBySeer.
+                            if (!slot.GetComponent<DiceSlot>().isConditionMet && !slotsPickedBySeer.Contains(slot) && slot.GetComponent<Image>().sprite != GetComponent<BoardManager>().lockedSlotSprite)
                             {
                                 // Only slots whose parent card's name starts with "Monster" or
                                 // "Boss" can be targeted by the Seer. Hero and companion slots
@@ -63,6 +64,7 @@ public partial class RunInfoParser : MonoBehaviour
                         {
                             // select a random slot among available dice slots
                             GameObject selectedSlotForCompletion = availableDiceSlotsForCompletion[UnityEngine.Random.Range(0, availableDiceSlotsForCompletion.Count)];
+                            slotsPickedBySeer.Add(selectedSlotForCompletion);
                             // get seer's projectile
                             GameObject instantiatedProjectile = Instantiate(GetComponent<BoardManager>().skillVFXList.Where(projectile => projectile.name == "Seer_projectile").FirstOrDefault(), seerCompanion);
                             // move projectile

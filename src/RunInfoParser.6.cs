@@ -145,9 +145,34 @@ public partial class RunInfoParser : MonoBehaviour
                 }
             }
 
-            // Recursion repeats until an unused card is drawn. If every card in the filtered pool
-            // is already selected, this never ends and will overflow the stack.
+            // Recursion repeats until an unused card is drawn. If every card the element allows
+            // is already selected, no card is added.
+            if (!HasUnselectedCompanion(element, GetComponent<BoardManager>().heroCardSlot.GetChild(0)
+                    .GetComponent<HeroCardInfo>().includesShield))
+            {
+                return;
+            }
+
             CheckIfCompanionCardExists(cardToAdd, element);
         }
+    }
+
+    private bool HasUnselectedCompanion(string element, bool heroIncludesShield)
+    {
+        var low = element.Contains("-") ? int.Parse(element.Substring(1, 1)) : int.Parse(element.Substring(1));
+        var high = element.Contains("-") ? int.Parse(element.Substring(3)) : low;
+        var isDemo = DemoManager.instance.IsDemo();
+        for (var tier = low; tier <= high; tier++)
+        {
+            var actualTier = GetComponent<BoardManager>().isHeartInAJarItemUsed && tier != 3 ? tier + 1 : tier;
+            if (companions.GetCompanionCardsByTier(actualTier).Any(companion =>
+                    (!isDemo || companion.IncludedInDemo) && (heroIncludesShield || !companion.IncludesShield) &&
+                    !selectedCompanions.Contains(companion)))
+            {
+                return true;
+            }
+        }
+
+        return false;
     }
 }

@@ -95,7 +95,7 @@ public partial class RunInfoParser : MonoBehaviour
 
                         // The exclusive upper bound of Random.Range keeps the index in 0..Count-1.
                         // Each remaining candidate has equal weight.
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                     else if (DemoManager.instance.IsBeta())
                     {
@@ -125,7 +125,7 @@ public partial class RunInfoParser : MonoBehaviour
                             list.RemoveAll(item => item.ItemId == 7029 || item.ItemId == 7031);
                         }
 
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                     else
                     {
@@ -155,7 +155,7 @@ public partial class RunInfoParser : MonoBehaviour
                             list.RemoveAll(item => item.ItemId == 7029 || item.ItemId == 7031);
                         }
 
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                 }
                 else
@@ -208,7 +208,7 @@ public partial class RunInfoParser : MonoBehaviour
                             list.RemoveAll(item => item.ItemId == 7029 || item.ItemId == 7031);
                         }
 
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                     else if (DemoManager.instance.IsBeta())
                     {
@@ -238,7 +238,7 @@ public partial class RunInfoParser : MonoBehaviour
                             list.RemoveAll(item => item.ItemId == 7029 || item.ItemId == 7031);
                         }
 
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                     else
                     {
@@ -268,7 +268,7 @@ public partial class RunInfoParser : MonoBehaviour
                             list.RemoveAll(item => item.ItemId == 7029 || item.ItemId == 7031);
                         }
 
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                 }
             }
@@ -328,7 +328,7 @@ public partial class RunInfoParser : MonoBehaviour
                             list.RemoveAll(item => item.ItemId == 7029 || item.ItemId == 7031);
                         }
 
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                     else if (DemoManager.instance.IsBeta())
                     {
@@ -358,7 +358,7 @@ public partial class RunInfoParser : MonoBehaviour
                             list.RemoveAll(item => item.ItemId == 7029 || item.ItemId == 7031);
                         }
 
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                     else
                     {
@@ -388,7 +388,7 @@ public partial class RunInfoParser : MonoBehaviour
                             list.RemoveAll(item => item.ItemId == 7029 || item.ItemId == 7031);
                         }
 
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                 }
                 else
@@ -440,7 +440,7 @@ public partial class RunInfoParser : MonoBehaviour
                             list.RemoveAll(item => item.ItemId == 7029 || item.ItemId == 7031);
                         }
 
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                     else if (DemoManager.instance.IsBeta())
                     {
@@ -470,7 +470,7 @@ public partial class RunInfoParser : MonoBehaviour
                             list.RemoveAll(item => item.ItemId == 7029 || item.ItemId == 7031);
                         }
 
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                     else
                     {
@@ -500,15 +500,27 @@ public partial class RunInfoParser : MonoBehaviour
                             list.RemoveAll(item => item.ItemId == 7029 || item.ItemId == 7031);
                         }
 
-                        cardToAdd = list[Random.Range(0, list.Count)];
+                        PickUnselectedItem(list, ref cardToAdd);
                     }
                 }
             }
 
-            // The replacement goes back through the same check with the same element, so a
-            // duplicate is drawn again until an item not in selectedItems comes up. For a range,
-            // each retry also rolls a fresh tier.
-            CheckIfItemCardExists(cardToAdd, element);
+            // The replacement is drawn only from items not yet in selectedItems, so the same check
+            // adds it. When no such item is left, cardToAdd stays a duplicate and nothing is added.
+            if (!selectedItems.Contains(cardToAdd))
+            {
+                CheckIfItemCardExists(cardToAdd, element);
+            }
+        }
+    }
+
+    private void PickUnselectedItem(List<Item> list, ref Item cardToAdd)
+    {
+        list.RemoveAll(item => selectedItems.Contains(item));
+
+        if (list.Count > 0)
+        {
+            cardToAdd = list[Random.Range(0, list.Count)];
         }
     }
 

@@ -20,6 +20,14 @@ public class SFX : MonoBehaviour
         float masterVolume = Save.instance.PlayerPrefs.GetFloat("MasterVolume", 1);
         float sfxVolume = Save.instance.PlayerPrefs.GetFloat("SoundEffects", 0.5f);
         int autismFilter = Save.instance.PlayerPrefs.GetInt("AutismFilter", 0);
+        while (masterVolume > 1)
+        {
+            masterVolume = masterVolume / 10;
+        }
+        while (sfxVolume > 1)
+        {
+            sfxVolume = sfxVolume / 10;
+        }
         int r = 0;
         System.Random randomInt = new System.Random();
 
@@ -44,6 +52,7 @@ public class SFX : MonoBehaviour
     {
         float masterVolume = Save.instance.PlayerPrefs.GetFloat("MasterVolume", 1);
         float sfxVolume = Save.instance.PlayerPrefs.GetFloat("SoundEffects", 0.5f);
+        int autismFilter = Save.instance.PlayerPrefs.GetInt("AutismFilter", 0);
 
         // Requires a GameAudioManager on the same GameObject.
         GetComponent<GameAudioManager>().MasterVolumeValue = masterVolume;
@@ -64,6 +73,10 @@ public class SFX : MonoBehaviour
             if (r < sourceDefaultVolumes.Length)
             {
                 src.volume = masterVolume * sfxVolume * (sourceDefaultVolumes[r]);
+                if (disableForAutismFilter && autismFilter == 1)
+                {
+                    src.volume = 0;
+                }
 
             }
 

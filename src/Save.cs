@@ -58,10 +58,11 @@ public class Save : MonoBehaviour
         {
             Game.Save();
         }
-        // Finds "Board" in every scene, including scene 0, so it throws when there is no board
-        // there.
-        if(GameObject.Find("Board").GetComponent<BoardManager>().victoryPanel.activeInHierarchy == true ||
-            GameObject.Find("Board").GetComponent<BoardManager>().defeatPanel.activeInHierarchy == true)
+        // Finds "Board" in every scene, including scene 0, and skips the check when there is no
+        // board there.
+        GameObject board = GameObject.Find("Board");
+        if(board != null && (board.GetComponent<BoardManager>().victoryPanel.activeInHierarchy == true ||
+            board.GetComponent<BoardManager>().defeatPanel.activeInHierarchy == true))
         {
             // A finished run is saved, then its file is deleted, so no ended run is resumed.
             CurrentGameReset();

@@ -10,10 +10,7 @@ public class Speech : MonoBehaviour
 
     void Start()
     {
-        float masterVolume = Save.instance.PlayerPrefs.GetFloat("MasterVolume", 1);
-        float speechVolume = Save.instance.PlayerPrefs.GetFloat("SpeechVolume", 0.5f);
-
-        source.volume = masterVolume * speechVolume;
+        OnAudioSettingsChanged();
 
     }
 

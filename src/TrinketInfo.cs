@@ -394,6 +394,7 @@ public class TrinketInfo : MonoBehaviour, IPointerClickHandler
             }
             else
             {
+                grantedItemBrokenTrident = boardManager.itemsInInventory.First(item => item.GetComponent<ItemInfo>().itemId == randomCommonItem.ItemId);
                 GameObject randomlyAcquiredItemVisual = Instantiate(boardManager.randomlyAcquiredItemPrefab, boardManager.transform);
                 randomlyAcquiredItemVisual.transform.localPosition = new Vector3(randomlyAcquiredItemVisual.transform.localPosition.x, randomlyAcquiredItemVisual.transform.localPosition.y + 50, randomlyAcquiredItemVisual.transform.localPosition.z);
                 randomlyAcquiredItemVisual.GetComponent<Image>().sprite = grantedItemBrokenTrident.GetComponent<ItemInfo>().item.InventoryImage;
@@ -478,6 +479,7 @@ public class TrinketInfo : MonoBehaviour, IPointerClickHandler
             }
             else
             {
+                grantedItemCoffinSculpture = boardManager.itemsInInventory.First(item => item.GetComponent<ItemInfo>().itemId == randomRareItem.ItemId);
                 GameObject randomlyAcquiredItemVisual = Instantiate(boardManager.randomlyAcquiredItemPrefab, boardManager.transform);
                 randomlyAcquiredItemVisual.transform.localPosition = new Vector3(randomlyAcquiredItemVisual.transform.localPosition.x, randomlyAcquiredItemVisual.transform.localPosition.y + 50, randomlyAcquiredItemVisual.transform.localPosition.z);
                 randomlyAcquiredItemVisual.GetComponent<Image>().sprite = grantedItemCoffinSculpture.GetComponent<ItemInfo>().item.InventoryImage;
@@ -556,6 +558,7 @@ public class TrinketInfo : MonoBehaviour, IPointerClickHandler
             }
             else
             {
+                grantedItemArcaneCandle = boardManager.itemsInInventory.First(item => item.GetComponent<ItemInfo>().itemId == randomItem.ItemId);
                 GameObject randomlyAcquiredItemVisual = Instantiate(boardManager.randomlyAcquiredItemPrefab, boardManager.transform);
                 randomlyAcquiredItemVisual.transform.localPosition = new Vector3(randomlyAcquiredItemVisual.transform.localPosition.x, randomlyAcquiredItemVisual.transform.localPosition.y + 50, randomlyAcquiredItemVisual.transform.localPosition.z);
                 randomlyAcquiredItemVisual.GetComponent<Image>().sprite = grantedItemArcaneCandle.GetComponent<ItemInfo>().item.InventoryImage;
@@ -693,6 +696,7 @@ public class TrinketInfo : MonoBehaviour, IPointerClickHandler
             }
             else
             {
+                grantedItemTheCricket = boardManager.itemsInInventory.First(item => item.GetComponent<ItemInfo>().itemId == reapersContract.ItemId);
                 GameObject randomlyAcquiredItemVisual = Instantiate(boardManager.randomlyAcquiredItemPrefab, boardManager.transform);
                 randomlyAcquiredItemVisual.transform.localPosition = new Vector3(randomlyAcquiredItemVisual.transform.localPosition.x, randomlyAcquiredItemVisual.transform.localPosition.y + 50, randomlyAcquiredItemVisual.transform.localPosition.z);
                 randomlyAcquiredItemVisual.GetComponent<Image>().sprite = grantedItemTheCricket.GetComponent<ItemInfo>().item.InventoryImage;

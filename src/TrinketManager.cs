@@ -96,7 +96,7 @@ public class TrinketManager : MonoBehaviour
     {
         TrinketSelectionPanel.SetActive(false);
         // Show the magic dust particle effect again
-        ParticleSystem[] particleSystems2 = FindObjectsOfType<ParticleSystem>();
+        ParticleSystem[] particleSystems2 = FindObjectsOfType<ParticleSystem>(true);
         foreach (var system in particleSystems2.Where(obj => obj.name.StartsWith("MagicDust")))
         {
             system.gameObject.SetActive(true);

@@ -252,10 +252,10 @@ namespace UnityEngine
         }
 
         /// <summary>Active scene objects in hierarchy order.</summary>
-        internal static List<GameObject> ActiveObjects()
+        internal static List<GameObject> ActiveObjects(bool includeInactive = false)
         {
             List<GameObject> list = new List<GameObject>();
-            roots.ForEach(t => Collect(t, list, true));
+            roots.ForEach(t => Collect(t, list, !includeInactive));
             return list;
         }
 

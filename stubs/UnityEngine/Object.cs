@@ -64,15 +64,15 @@ namespace UnityEngine
             go.dontDestroyOnLoad = true;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
+        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
         {
-            return (T[])FindObjectsOfType(typeof(T));
+            return (T[])FindObjectsOfType(typeof(T), includeInactive);
         }
 
-        public static Object[] FindObjectsOfType(Type type)
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive = false)
         {
             List<Object> found = new List<Object>();
-            foreach (GameObject go in EngineLoop.ActiveObjects())
+            foreach (GameObject go in EngineLoop.ActiveObjects(includeInactive))
             {
                 found.AddRange(go.components.FindAll(type.IsInstanceOfType));
             }

@@ -372,8 +372,9 @@ public class TrinketUnlockManager : MonoBehaviour
             {
                 Save.instance.PlayerPrefs.SetInt("didDropTheCricket", 1);
             }
-            // Only the saved flag is written here. unlockedTrinkets is filled from these flags in
-            // Start.
+            // The id is also added to unlockedTrinkets for this session. Start refills the list
+            // from these flags.
+            unlockedTrinkets.Add(chosenTrinket.TrinketId);
             return chosenTrinket;
         }
 

@@ -387,9 +387,8 @@ public class UpgradeCardInfo : MonoBehaviour, IPointerEnterHandler, IPointerExit
                     //delete unselected cards using fade animations
                     foreach (Transform slot in runInfoParser.selectionSlots)
                     {
-                        // Every selection slot is assumed to hold a child here; an empty slot
-                        // would throw on GetChild(0).
-                        if (slot.GetChild(0) != transform)
+                        // Empty selection slots are skipped before GetChild(0) is read.
+                        if (slot.childCount != 0 && slot.GetChild(0) != transform)
                         {
                             LeanTween.alphaCanvas(slot.GetChild(0).GetComponent<CanvasGroup>(), 0f, 0.25f).setOnComplete(() =>
                             {

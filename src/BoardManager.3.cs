@@ -299,6 +299,11 @@ public partial class BoardManager : MonoBehaviour
                         }
                     }
 
+                    // Card 2080 as the furthest-left monster forces the regular variant here as
+                    // well, and each card 2047 gains 1 damage for a coloured die.
+                    if (activeMonsters.Count != 0 && activeMonsters[activeMonsters.Count - 1].GetComponent<MonsterCardInfo>().cardId == 2080) { randomNumericalDiceVariant = 0; }
+                    if (randomNumericalDiceVariant != 0 && activeMonsters.Count != 0) { foreach (GameObject monster in activeMonsters.Where(monster => monster.GetComponent<MonsterCardInfo>().cardId == 2047).ToList()) { monster.GetComponent<MonsterCardInfo>().damageSlot.GetComponent<DiceSlot>().IncreaseEnemyDamage(1); } }
+
                     if (randomNumericalDiceVariant == 0) //regular dice
                     {
                         // Free slots are recomputed for each die because placing a die fills a

@@ -91,4 +91,31 @@ public class ItemAndCompanionTests : Play
         Assert.Equal("InstaSkill", Board.lastCompletedUpgradeCard);
         Assert.True(Hero.diceSlots[0].GetComponent<DiceSlot>().isConditionMet);
     }
+
+    [Fact]
+    public void ADoubleRollGrantedBeforeTheDiceCharmsPreviewIsUsedOnce()
+    {
+        EnterWithCreatureHead(4024);
+        Do("click Dice Charm", "wait 4", "click PassButton", "wait 6", "click SelectionSlot0/UpgradeCard(Clone)", "wait 6");
+
+        // Double Throw is done with a pair on a roll just before the charm's preview roll (the third of four).
+        for (int turn = 0; turn < 8 && !Board.canDoubleRoll; turn++)
+        {
+            Do("click RollButton", "wait 2");
+            int face = Enumerable.Range(1, 6).FirstOrDefault(f => Start.Find("RollTray/Dice" + f + "(Clone)#2") != null);
+            if (Board.totalRollCount % 4 == 2 && face != 0)
+            {
+                Do("drag RollTray/Dice" + face + "(Clone) DoubleSlots(Clone)/Double", "wait 0.5", "drag RollTray/Dice" + face + "(Clone) DoubleSlots(Clone)/Exact" + face + "#2", "wait 4");
+            }
+            Do("click EndTurnButton", "wait 4");
+        }
+        Do("click RollButton", "wait 2");
+        Assert.Equal(3, Board.totalRollCount % 4);
+        Assert.NotNull(Start.Find("RollButton"));
+
+        Do("click RollButton", "wait 2");
+
+        Assert.Null(Start.Find("RollButton"));
+        Assert.NotNull(Start.Find("EndTurnButton"));
+    }
 }

@@ -299,6 +299,11 @@ public partial class BoardManager : MonoBehaviour
                         }
                     }
 
+                    // Card 2080 as the furthest-left monster forces the regular variant here as
+                    // well, and each card 2047 gains 1 damage for a coloured die.
+                    if (activeMonsters.Count != 0 && activeMonsters[activeMonsters.Count - 1].GetComponent<MonsterCardInfo>().cardId == 2080) { randomNumericalDiceVariant = 0; }
+                    if (randomNumericalDiceVariant != 0 && activeMonsters.Count != 0) { foreach (GameObject monster in activeMonsters.Where(monster => monster.GetComponent<MonsterCardInfo>().cardId == 2047).ToList()) { monster.GetComponent<MonsterCardInfo>().damageSlot.GetComponent<DiceSlot>().IncreaseEnemyDamage(1); } }
+
                     if (randomNumericalDiceVariant == 0) //regular dice
                     {
                         // Free slots are recomputed for each die because placing a die fills a
@@ -984,7 +989,7 @@ public partial class BoardManager : MonoBehaviour
         }
 
         // On the roll just before a Dice Charm roll, the label previews the charm bonus. The early
-        // return skips resetting canDoubleRoll.
+        // return still resets canDoubleRoll first.
         if (totalRollCount % 4 == 3)
         {
             if (itemsInInventory.Any(item => item.GetComponent<ItemInfo>().itemName == "Dice Charm"))
@@ -992,6 +997,8 @@ public partial class BoardManager : MonoBehaviour
                 var diceCharm = itemsInInventory.Where(item => item.GetComponent<ItemInfo>().itemName == "Dice Charm").FirstOrDefault();
 
                 rollDiceButton.transform.GetChild(0).GetComponent<TMP_Text>().text = "Roll (" + (rollAmount + diceCharm.GetComponent<ItemInfo>().itemAmount).ToString() + ")";
+
+                canDoubleRoll = false;
 
                 return;
             }

@@ -50,11 +50,10 @@ public class CodexPanel : MonoBehaviour
 	{
 		foreach (RectTransform item in parent)
 		{
-			RectTransform val = item;
-			LayoutRebuilder.ForceRebuildLayoutImmediate(val);
-			if (((Transform)val).childCount > 0)
+			LayoutRebuilder.ForceRebuildLayoutImmediate(item);
+			if (item.childCount > 0)
 			{
-				RebuildAllChildrenLayout(val);
+				RebuildAllChildrenLayout(item);
 			}
 		}
 	}
@@ -65,8 +64,7 @@ public class CodexPanel : MonoBehaviour
 		// new ones are added here.
 		foreach (Transform item in CardListTransform)
 		{
-			Transform val = item;
-			Object.Destroy(((Component)val).gameObject);
+			Object.Destroy(item.gameObject);
 		}
 		// Tab ids: 0 heroes, 1 companions, 2 items, 3 trinkets, 4 monsters, 5 bosses; any other id
 		// only clears the list.
@@ -74,50 +72,50 @@ public class CodexPanel : MonoBehaviour
 		{
 			for (int i = 0; i < heroList.heroes.Count; i++)
 			{
-				GameObject obj = Object.Instantiate<GameObject>(heroCardPrefab, CardListTransform);
-				obj.GetComponent<CanvasGroup>().alpha = 1f;
-				obj.GetComponent<HeroCardInfo>().isSelectable = true;
-				obj.GetComponent<HeroCardInfo>().hero = heroList.heroes[i];
+				GameObject heroCard = Object.Instantiate<GameObject>(heroCardPrefab, CardListTransform);
+				heroCard.GetComponent<CanvasGroup>().alpha = 1f;
+				heroCard.GetComponent<HeroCardInfo>().isSelectable = true;
+				heroCard.GetComponent<HeroCardInfo>().hero = heroList.heroes[i];
 			}
 		}
 		else if (panelId == 1)
 		{
 			for (int j = 0; j < companionList.companions.Count; j++)
 			{
-				GameObject obj2 = Object.Instantiate<GameObject>(companionCardPrefab, CardListTransform);
-				obj2.GetComponent<CanvasGroup>().alpha = 1f;
-				obj2.GetComponent<CompanionCardInfo>().companion = companionList.companions[j];
-				((Component)obj2.GetComponent<CompanionCardInfo>().specialIcon).gameObject.SetActive(true);
-				ColorBlock colors = ((Selectable)((Component)obj2.GetComponent<CompanionCardInfo>().specialIcon).GetComponent<Button>()).colors;
+				GameObject companionCard = Object.Instantiate<GameObject>(companionCardPrefab, CardListTransform);
+				companionCard.GetComponent<CanvasGroup>().alpha = 1f;
+				companionCard.GetComponent<CompanionCardInfo>().companion = companionList.companions[j];
+				companionCard.GetComponent<CompanionCardInfo>().specialIcon.gameObject.SetActive(true);
+				ColorBlock colors = companionCard.GetComponent<CompanionCardInfo>().specialIcon.GetComponent<Button>().colors;
 				Color disabledColor = colors.disabledColor;
 				disabledColor.a = 1f;
 				colors.disabledColor = disabledColor;
-				((Selectable)((Component)obj2.GetComponent<CompanionCardInfo>().specialIcon).GetComponent<Button>()).colors = colors;
+				companionCard.GetComponent<CompanionCardInfo>().specialIcon.GetComponent<Button>().colors = colors;
 			}
 		}
 		else if (panelId == 2)
 		{
 			for (int k = 0; k < itemList.items.Count; k++)
 			{
-				GameObject obj3 = Object.Instantiate<GameObject>(itemCardPrefab, CardListTransform);
-				obj3.GetComponent<CanvasGroup>().alpha = 1f;
-				obj3.GetComponent<ItemInfo>().item = itemList.items[k];
+				GameObject itemCard = Object.Instantiate<GameObject>(itemCardPrefab, CardListTransform);
+				itemCard.GetComponent<CanvasGroup>().alpha = 1f;
+				itemCard.GetComponent<ItemInfo>().item = itemList.items[k];
 			}
 		}
 		else if (panelId == 3)
 		{
 			for (int l = 0; l < trinketList.trinkets.Count; l++)
 			{
-				GameObject obj4 = Object.Instantiate<GameObject>(trinketPrefab, CardListTransform);
-				obj4.GetComponent<TrinketInfo>().trinket = trinketList.trinkets[l];
+				GameObject trinket = Object.Instantiate<GameObject>(trinketPrefab, CardListTransform);
+				trinket.GetComponent<TrinketInfo>().trinket = trinketList.trinkets[l];
 				// Looks up the board by name on every trinket; a scene without an object named
 				// "Board" throws here.
 				if (GameObject.Find("Board").GetComponent<TrinketUnlockManager>().unlockedTrinkets.Contains(trinketList.trinkets[l].TrinketId))
 				{
 					// Only unlocked trinkets are marked dropped; locked ones keep the prefab's
 					// default look.
-					obj4.GetComponent<TrinketInfo>().isDropped = true;
-					obj4.GetComponent<TrinketInfo>().ApplyIsDropped();
+					trinket.GetComponent<TrinketInfo>().isDropped = true;
+					trinket.GetComponent<TrinketInfo>().ApplyIsDropped();
 				}
 			}
 		}
@@ -125,9 +123,9 @@ public class CodexPanel : MonoBehaviour
 		{
 			for (int m = 0; m < monsterList.monsters.Count; m++)
 			{
-				GameObject obj5 = Object.Instantiate<GameObject>(monsterCardPrefab, CardListTransform);
-				obj5.GetComponent<CanvasGroup>().alpha = 1f;
-				obj5.GetComponent<MonsterCardInfo>().monster = monsterList.monsters[m];
+				GameObject monsterCard = Object.Instantiate<GameObject>(monsterCardPrefab, CardListTransform);
+				monsterCard.GetComponent<CanvasGroup>().alpha = 1f;
+				monsterCard.GetComponent<MonsterCardInfo>().monster = monsterList.monsters[m];
 			}
 		}
 		else if (panelId == 5)
@@ -137,13 +135,13 @@ public class CodexPanel : MonoBehaviour
 				// Only tier 0 and tier 1 bosses are listed; higher tiers are skipped.
 				if (bossList.bosses[n].Tier == 1 || bossList.bosses[n].Tier == 0)
 				{
-					GameObject obj6 = Object.Instantiate<GameObject>(bossCardPrefab, CardListTransform);
-					obj6.GetComponent<CanvasGroup>().alpha = 1f;
-					obj6.GetComponent<BossCardInfo>().boss = bossList.bosses[n];
+					GameObject bossCard = Object.Instantiate<GameObject>(bossCardPrefab, CardListTransform);
+					bossCard.GetComponent<CanvasGroup>().alpha = 1f;
+					bossCard.GetComponent<BossCardInfo>().boss = bossList.bosses[n];
 				}
 			}
 		}
-		((MonoBehaviour)this).StartCoroutine(OnDataChanged());
+		StartCoroutine(OnDataChanged());
 	}
 
 	/// <summary>
@@ -152,7 +150,7 @@ public class CodexPanel : MonoBehaviour
 	/// </summary>
 	private IEnumerator OnDataChanged()
 	{
-		yield return (object)new WaitForEndOfFrame();
+		yield return new WaitForEndOfFrame();
 		// Rebuilds every nested layout group recursively, because a single rebuild of the content
 		// can leave child sizes stale.
 		RebuildAllChildrenLayout(scrollRect.content);

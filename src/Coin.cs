@@ -21,33 +21,33 @@ public class Coin : MonoBehaviour, IDragHandler, IEventSystemHandler, IPointerDo
 
 	public void OnBeginDrag(PointerEventData eventData)
 	{
-		((Component)this).gameObject.GetComponent<Rigidbody2D>().gravityScale = 0f;
+		GetComponent<Rigidbody2D>().gravityScale = 0f;
 	}
 
 	public void OnDrag(PointerEventData eventData)
 	{
 		if (isDraggable)
 		{
-			((Component)this).GetComponent<Rigidbody2D>().velocity = (Vector2)Vector3.zero;
+			GetComponent<Rigidbody2D>().velocity = Vector3.zero;
 			// Moves the coin by the pointer delta in screen space, then converts back to world
 			// space, keeping its original depth.
-			Vector3 val = Camera.main.WorldToScreenPoint(((Component)this).transform.position);
-			val.x += eventData.delta.x;
-			val.y += eventData.delta.y;
-			((Component)this).transform.position = Camera.main.ScreenToWorldPoint(val);
-			((Component)this).transform.SetParent(GameObject.Find("Board").transform);
-			((Component)this).transform.SetAsLastSibling();
+			Vector3 screenPosition = Camera.main.WorldToScreenPoint(transform.position);
+			screenPosition.x += eventData.delta.x;
+			screenPosition.y += eventData.delta.y;
+			transform.position = Camera.main.ScreenToWorldPoint(screenPosition);
+			transform.SetParent(GameObject.Find("Board").transform);
+			transform.SetAsLastSibling();
 		}
 	}
 
 	public void OnEndDrag(PointerEventData eventData)
 	{
-		((Component)this).gameObject.GetComponent<Rigidbody2D>().gravityScale = 1f;
+		GetComponent<Rigidbody2D>().gravityScale = 1f;
 	}
 
 	public void OnPointerDown(PointerEventData eventData)
 	{
-		Debug.Log((object)"PointerDown");
+		Debug.Log("PointerDown");
 	}
 
 	public void OnPointerUp(PointerEventData eventData)
@@ -55,7 +55,7 @@ public class Coin : MonoBehaviour, IDragHandler, IEventSystemHandler, IPointerDo
 		// isCoinUsed stops a coin already snapped to a slot from paying a second time.
 		if (isOnPriceSlot && !isCoinUsed)
 		{
-			((Component)hoveredSlot).GetComponent<PriceSlot>().UpdatePriceSlot(1);
+			hoveredSlot.GetComponent<PriceSlot>().UpdatePriceSlot(1);
 			SnapToSlot();
 		}
 	}
@@ -66,39 +66,39 @@ public class Coin : MonoBehaviour, IDragHandler, IEventSystemHandler, IPointerDo
 		// slot during the tween.
 		isDraggable = false;
 		isCoinUsed = true;
-		((Component)this).GetComponent<Rigidbody2D>().isKinematic = true;
-		((Component)this).GetComponent<CircleCollider2D>().isTrigger = true;
-		LeanTween.move(((Component)this).gameObject, hoveredSlot, 0.25f);
-		LeanTween.rotateZ(((Component)this).gameObject, 0f, 0.25f).setOnComplete(delegate
+		GetComponent<Rigidbody2D>().isKinematic = true;
+		GetComponent<CircleCollider2D>().isTrigger = true;
+		LeanTween.move(gameObject, hoveredSlot, 0.25f);
+		LeanTween.rotateZ(gameObject, 0f, 0.25f).setOnComplete(delegate
 		{
-			((Component)this).transform.SetParent(hoveredSlot);
-			((Component)this).GetComponent<UIDissolve>().Play(true);
+			transform.SetParent(hoveredSlot);
+			GetComponent<UIDissolve>().Play(true);
 			// Gold is only taken once the snap animation finishes, not when the slot accepts the
 			// coin.
 			boardManager.goldAmount--;
 			boardManager.UpdateGoldAmountText();
 		});
 		// 1.25 s covers the 0.25 s tween plus the dissolve that starts when it ends.
-		Object.Destroy((Object)((Component)this).gameObject, 1.25f);
+		Destroy(gameObject, 1.25f);
 	}
 
 	public void DissolveCoin()
 	{
-		((Component)this).GetComponent<UIDissolve>().Play(true);
-		Object.Destroy((Object)((Component)this).gameObject, 1f);
+		GetComponent<UIDissolve>().Play(true);
+		Destroy(gameObject, 1f);
 	}
 
 	private void FadeAndDestroyCoin()
 	{
-		LeanTween.alphaCanvas(((Component)this).gameObject.GetComponent<CanvasGroup>(), 0f, 0.5f).setOnComplete(delegate
+		LeanTween.alphaCanvas(GetComponent<CanvasGroup>(), 0f, 0.5f).setOnComplete(delegate
 		{
-			Object.Destroy((Object)((Component)this).gameObject);
+			Destroy(gameObject);
 		});
 	}
 
 	public void MoveCoinToBag()
 	{
-		LeanTween.move(((Component)this).gameObject, boardManager.bagOfGold, 0.5f).setEaseInBack().setOnComplete(delegate
+		LeanTween.move(gameObject, boardManager.bagOfGold, 0.5f).setEaseInBack().setOnComplete(delegate
 		{
 			FadeAndDestroyCoin();
 		});

@@ -20,20 +20,20 @@ public class CoinLoot : MonoBehaviour, IPointerClickHandler
 
 	private void FadeAndDestroyGoldCoin()
 	{
-		LeanTween.alphaCanvas(((Component)this).gameObject.GetComponent<CanvasGroup>(), 0f, 0.5f).setOnComplete(delegate
+		LeanTween.alphaCanvas(GetComponent<CanvasGroup>(), 0f, 0.5f).setOnComplete(delegate
 		{
 			// Gold is only added after the coin reaches the bag and fades (about 1 s); the count
 			// stays unchanged until then.
 			boardManager.goldAmount++;
 			boardManager.UpdateGoldAmountText();
-			Object.Destroy((Object)((Component)this).gameObject);
+			Destroy(gameObject);
 		});
 	}
 
 	public void MoveCoinToBag()
 	{
 		GameAudioManager.instance.Play("Coin");
-		LeanTween.move(((Component)this).gameObject, boardManager.bagOfGold, 0.5f).setEaseInBack().setOnComplete(delegate
+		LeanTween.move(gameObject, boardManager.bagOfGold, 0.5f).setEaseInBack().setOnComplete(delegate
 		{
 			FadeAndDestroyGoldCoin();
 		});

@@ -75,17 +75,17 @@ public class EndgameInventoryLister : MonoBehaviour
         Save.instance.Game.Reset();
 
         // Deactivate Bonus Coins
-        GameObject BonusCoin_go1 = GameObject.Find("BonusCoin");
-        GameObject BonusCoin_go2 = GameObject.Find("BonusCoin(Clone)");
+        GameObject bonusCoin = GameObject.Find("BonusCoin");
+        GameObject bonusCoinClone = GameObject.Find("BonusCoin(Clone)");
 
         // Only one bonus coin is hidden; the scene object wins over a clone when both exist.
-        if (BonusCoin_go1 != null)
+        if (bonusCoin != null)
         {
-            BonusCoin_go1.transform.GetChild(0).gameObject.SetActive(false);
+            bonusCoin.transform.GetChild(0).gameObject.SetActive(false);
         }
-        else if (BonusCoin_go2 != null)
+        else if (bonusCoinClone != null)
         {
-            BonusCoin_go2.transform.GetChild(0).gameObject.SetActive(false);
+            bonusCoinClone.transform.GetChild(0).gameObject.SetActive(false);
         }
 
         // Difficulty is inferred from stage count: 29 easy, 30 normal, 31 hard; any other count

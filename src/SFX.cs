@@ -29,7 +29,6 @@ public class SFX : MonoBehaviour
             sfxVolume = sfxVolume / 10;
         }
         int r = 0;
-        System.Random randomInt = new System.Random();
 
         foreach (AudioSource src in sources)
         {

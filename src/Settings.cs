@@ -313,26 +313,26 @@ public class Settings : MonoBehaviour
 
         // Master applies across every category, so Music, SFX and Speech sources are all notified.
         // The other volume sliders notify only their own kind.
-        var Sources = FindObjectsOfType<Music>();
-        if (Sources.Length != 0)
+        var MusicSources = FindObjectsOfType<Music>();
+        if (MusicSources.Length != 0)
         {
-            foreach (var Source in Sources)
+            foreach (var Source in MusicSources)
             {
                 Source.OnAudioSettingsChanged();
             }
         }
-        var Sources2 = FindObjectsOfType<SFX>();
-        if (Sources2.Length != 0)
+        var SfxSources = FindObjectsOfType<SFX>();
+        if (SfxSources.Length != 0)
         {
-            foreach (var Source in Sources2)
+            foreach (var Source in SfxSources)
             {
                 Source.OnAudioSettingsChanged();
             }
         }
-        var Sources3 = FindObjectsOfType<Speech>();
-        if (Sources3.Length != 0)
+        var SpeechSources = FindObjectsOfType<Speech>();
+        if (SpeechSources.Length != 0)
         {
-            foreach (var Source in Sources3)
+            foreach (var Source in SpeechSources)
             {
                 Source.OnAudioSettingsChanged();
             }

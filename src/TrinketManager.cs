@@ -85,8 +85,8 @@ public class TrinketManager : MonoBehaviour
         TrinketSelectionPanel.transform.SetAsLastSibling();
 
         // Hide the magic dust particle effect
-        ParticleSystem[] particleSystems2 = FindObjectsOfType<ParticleSystem>();
-        foreach (var system in particleSystems2.Where(obj => obj.name.StartsWith("MagicDust")))
+        ParticleSystem[] particleSystems = FindObjectsOfType<ParticleSystem>();
+        foreach (var system in particleSystems.Where(obj => obj.name.StartsWith("MagicDust")))
         {
             system.gameObject.SetActive(false);
         }
@@ -96,8 +96,8 @@ public class TrinketManager : MonoBehaviour
     {
         TrinketSelectionPanel.SetActive(false);
         // Show the magic dust particle effect again
-        ParticleSystem[] particleSystems2 = FindObjectsOfType<ParticleSystem>(true);
-        foreach (var system in particleSystems2.Where(obj => obj.name.StartsWith("MagicDust")))
+        ParticleSystem[] particleSystems = FindObjectsOfType<ParticleSystem>(true);
+        foreach (var system in particleSystems.Where(obj => obj.name.StartsWith("MagicDust")))
         {
             system.gameObject.SetActive(true);
         }

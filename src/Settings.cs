@@ -307,8 +307,7 @@ public class Settings : MonoBehaviour
     public void Settings_Audio_ChangeMasterVolume(UnityEngine.UI.Slider change)
     {
 
-        float before = change.value;
-        Save.instance.PlayerPrefs.SetFloat("MasterVolume", before);
+        Save.instance.PlayerPrefs.SetFloat("MasterVolume", change.value);
 
 
         // Master applies across every category, so Music, SFX and Speech sources are all notified.

@@ -247,9 +247,8 @@ public partial class BoardManager : MonoBehaviour
         // Defeat triggers only at exactly 0 hp, and the Reaper's Contract flag blocks it.
         if (heroCardSlot.GetChild(0).GetComponent<HeroCardInfo>().hp == 0 && !isReapersContractItemUsed)
         {
-            // This call passes a newly created enumerator rather than the running coroutine
-            // instance, so it may not stop an attack already in progress.
-            StopCoroutine(MonsterAttack());
+            // Stopped by the name GameManager started it with, so the running attack ends here.
+            StopCoroutine("MonsterAttack");
             GameManager.Instance.UpdateGameState(GameState.Defeat);
         }
     }

@@ -118,4 +118,19 @@ public class ItemAndCompanionTests : Play
         Assert.Null(Start.Find("RollButton"));
         Assert.NotNull(Start.Find("EndTurnButton"));
     }
+
+    [Fact]
+    public void TheBriarSwordHitsNoMonsterBackOnceTheHeroIsSlain()
+    {
+        EnterWithCreatureHead(4025);
+        // The kit turns the Tin Cup into 5 gold, enough for the Briar Sword.
+        Do("click Tin Cup", "wait 3", "click Alchemy Starter Kit", "wait 3", "click Briar Sword", "wait 3", "click PassButton", "wait 6");
+        Assert.Contains("You have purchased the Briar Sword.", Do("show DungeonLogContent"));
+
+        // Five Mortar Heaps hit for 5 each: the third slays the 12-hp hero before the last has acted.
+        Do("click RollButton", "wait 2", "click EndTurnButton", "wait 8");
+
+        Assert.Equal(GameState.Defeat, GameManager.Instance.state);
+        Assert.DoesNotContain("You have completed", Do("show DungeonLogContent"));
+    }
 }

@@ -54,12 +54,23 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine((IEnumerator)EngineLoop.FindMethod(GetType(), methodName).Invoke(this, null));
+            Coroutine c = StartCoroutine((IEnumerator)EngineLoop.FindMethod(GetType(), methodName).Invoke(this, null));
+            if (c != null)
+            {
+                c.method = methodName;
+            }
+            return c;
         }
 
         public void StopCoroutine(IEnumerator routine)
         {
             EngineLoop.StopCoroutines(this, routine);
+        }
+
+        /// <summary>Stops the coroutines this behaviour started by that method name.</summary>
+        public void StopCoroutine(string methodName)
+        {
+            EngineLoop.StopCoroutines(this, methodName);
         }
 
         public void Invoke(string methodName, float time)
@@ -87,6 +98,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string method;
         internal bool done;
         internal float resumeAt;
         internal int frame;

@@ -379,6 +379,11 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.owner == owner && c.routine == routine);
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner, string method)
+        {
+            coroutines.RemoveAll(c => c.owner == owner && c.method == method);
+        }
+
         static void Step(Coroutine c)
         {
             bool more = false;

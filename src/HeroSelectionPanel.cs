@@ -295,11 +295,14 @@ public class HeroSelectionPanel : MonoBehaviour
             }
 
             // For tier 2 and above, the first 0 in the dice list becomes 3. If the list has no 0,
-            // FirstOrDefault gives 0, IndexOf gives -1, and the assignment throws.
+            // IndexOf gives -1 and the list is left as it is.
             if (runInfoParser.GetComponent<BoardManager>().heroCardSlot.GetChild(0).GetComponent<HeroCardInfo>().tier >= 2)
             {
                 int index = boardManager.numericalDiceProbabilityList.IndexOf(boardManager.numericalDiceProbabilityList.Where(item => item == 0).FirstOrDefault());
-                boardManager.numericalDiceProbabilityList[index] = 3;
+                if (index != -1)
+                {
+                    boardManager.numericalDiceProbabilityList[index] = 3;
+                }
             }
             // Heroes without a shield have every 4 in the dice list turned into 0. For example,
             // [4,1,4] becomes [0,1,0].

@@ -454,9 +454,13 @@ public class Settings : MonoBehaviour
     }
     public void Settings_Graphics_ChangePostProcessing(TMPro.TMP_Dropdown change)
     {
-        // Uses the same weights as BootSettings. A "Global Volume" object with a Volume component
-        // must exist in the scene.
+        // Uses the same weights as BootSettings, and like it changes nothing when no "Global
+        // Volume" object is in the scene.
         Save.instance.PlayerPrefs.SetInt("PostProcessing", change.value);
+        if (!GameObject.Find("Global Volume"))
+        {
+            return;
+        }
         if (change.value == 0)
         {
             GameObject.Find("Global Volume").GetComponent<Volume>().weight = 0;
